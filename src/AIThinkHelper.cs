@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public static class AIThinkHelper 
+{
+	//------------------------------------------------------------------------
+	public static void Resetup_FreeAll(AIGoal_Thinker aiThinker)
+	{
+		float m_fBiasRecruit = 0.5f;
+		float m_fBiasCombat = 1.0f;
+		float m_fBiasCombat2 = 1.5f;
+
+		// Recruit weight is drawn from 0.5 to 1.0 and combat from 0.5 to 1.5, so combat tends to
+		// win.
+		float wgtRecruit = Random.Range(m_fBiasRecruit , m_fBiasCombat);
+		float wgtCombat = Random.Range(m_fBiasRecruit , m_fBiasCombat2);
+		
+		aiThinker.EvalList.Clear();
+		aiThinker.EvalList.Add(new AIEval_Recruit(wgtRecruit));
+		aiThinker.EvalList.Add(new AIEval_Combat(wgtCombat));
+	}
+
+	//------------------------------------------------------------------------
+	public static void Resetup_TD(AIGoal_Thinker aiThinker)
+	{
+		float m_fBiasRecruit = 0.5f;
+		float m_fBiasCombat = 1.0f;
+		float m_fBiasCombat2 = 1.5f;
+
+		// The recruit weight is drawn but never used; only the combat evaluator is added.
+		float wgtRecruit = Random.Range(m_fBiasRecruit , m_fBiasCombat);
+		float wgtCombat = Random.Range(m_fBiasRecruit , m_fBiasCombat2);
+		
+		aiThinker.EvalList.Clear();
+		aiThinker.EvalList.Add(new AIEval_Combat(wgtCombat));
+	}
+
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class HUDScoreRegion : MonoBehaviour
+{
+
+    [SerializeField]
+    protected Text scoreText;
+
+    protected AIPlayer currPlayer;
+    protected ScoreComponent currScoreComp;
+
+    public void BindPlayer(AIPlayer newPlayer)
+    {
+        currPlayer = newPlayer;
+        currScoreComp = currPlayer.ScoreComp;
+        currScoreComp.OnNotify_ScoreChanged += OnNotify_ScoreChanged;
+        // Fills the text immediately instead of waiting for the first score change.
+        OnNotify_ScoreChanged(currPlayer, currScoreComp.CurrentScore, currScoreComp.BestScore);
+    }
+    /// <summary>
+    /// The handler stays subscribed. The null currPlayer check keeps it from writing after
+    /// unbinding.
+    /// </summary>
+    public void UnbindPlayer()
+    {
+        if (null != currPlayer)
+        {
+            currPlayer = null;
+            currScoreComp = null;
+        }
+    }
+
+    protected void OnNotify_ScoreChanged(AController thisCtl, int Value, int BestValue)
+    {
+        if (null != currPlayer && null != scoreText)
+            scoreText.text = string.Empty + Value;
+    }
+
+}

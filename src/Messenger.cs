@@ -1,0 +1,16 @@
+/// <summary>
+/// Callback shapes for zero to three arguments.
+/// </summary>
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);
+public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+
+/// <summary>
+/// Zero means sending without a listener is allowed.
+/// </summary>
+public enum MessengerMode
+{
+    DONT_REQUIRE_LISTENER = 0,
+    REQUIRE_LISTENER = 1,
+}

@@ -1,0 +1,141 @@
+using UnityEngine;
+
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
+{
+    public bool IsLoaded = false;
+
+    public Dictionary<int, TReasearch_TPropertys> PropsTable = new Dictionary<int, TReasearch_TPropertys>();
+    public List<TReasearch_TPercents> PercentsTable = new List<TReasearch_TPercents>();
+
+    char _separator = ',';
+    char _separator1 = '|';
+
+    public TReasearch_DataTable() { }
+
+    void parsePropTable()
+    {
+        TextAsset _textAsset = Resources.Load("TextAssets/ReasearchTree_Tbl", typeof(TextAsset)) as TextAsset;
+        if (null == _textAsset)
+        {
+            return;
+        }
+
+        string[] _strLines = null;
+        MemoryStream memStream = new MemoryStream(_textAsset.bytes);
+        using (StreamReader streamReader = new StreamReader(memStream))
+        {
+            // The first line of the research table is a header row and is skipped; the percent
+            // table has no header and keeps its first line.
+            streamReader.ReadLine();
+            string content = streamReader.ReadToEnd();
+            // Lines are split on the runtime's Environment.NewLine, so a file saved with different
+            // line endings yields one long line or stray carriage returns.
+            _strLines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        }
+
+        for (int i = 0; i < _strLines.Length; i++)
+        {
+            string strLine = _strLines[i];
+            if (string.IsNullOrEmpty(strLine))
+            {
+                continue;
+            }
+
+            TReasearch_TPropertys table = new TReasearch_TPropertys();
+
+            // Columns are ID, Count, Firsted, LevelUnlocked, NextUnlocked, ICON, Name; a line with
+            // fewer than seven fields throws.
+            string[] itemObjs = strLine.Split(new char[] {_separator});
+            
+            table.ID = Convert.ToInt32(itemObjs[0]);
+            table.Count = Convert.ToInt32(itemObjs[1]);
+            table.Firsted = Convert.ToInt32(itemObjs[2]);
+            table.LevelUnlocked = Convert.ToInt32(itemObjs[3]);
+
+            table.NextUnlocked = null;
+            if (0 < itemObjs[4].Length)
+            {
+                // NextUnlocked holds IDs joined by '|', e.g. "12|14" becomes {12, 14}; an empty
+                // field leaves it null.
+                string[] nextUnlockeds = itemObjs[4].Split(new char[] { _separator1 });
+                table.NextUnlocked = new int[nextUnlockeds.Length];
+                for (int k = 0; k < nextUnlockeds.Length; k++)
+                {
+                    table.NextUnlocked[k] = Convert.ToInt32(nextUnlockeds[k]);
+                }
+            }
+
+            table.ICON = itemObjs[5];
+            table.Name = itemObjs[6];
+
+            // A duplicate ID throws on Add and stops parsing the rest of the file.
+            PropsTable.Add(table.ID, table);
+        }
+    }
+
+    void parsePercentTable()
+    {
+        TextAsset _textAsset = Resources.Load("TextAssets/ReasearchPercent_Tbl", typeof(TextAsset)) as TextAsset;
+        if (null == _textAsset)
+        {
+            return;
+        }
+
+        string[] _strLines = null;
+        MemoryStream memStream = new MemoryStream(_textAsset.bytes);
+        using (StreamReader streamReader = new StreamReader(memStream))
+        {
+            string content = streamReader.ReadToEnd();
+            _strLines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+        }
+
+        // The percent list is cleared before refilling, but the props dictionary is not, which is
+        // why loading is guarded by IsLoaded.
+        PercentsTable.Clear();
+        for (int i = 0; i < _strLines.Length; i++)
+        {
+            string strLine = _strLines[i];
+            if (string.IsNullOrEmpty(strLine))
+            {
+                continue;
+            }
+
+            TReasearch_TPercents table = new TReasearch_TPercents();
+
+            string[] itemObjs = strLine.Split(new char[] { _separator });
+
+            table.Level = Convert.ToInt32(itemObjs[0]);
+
+            table.Percents = new List<int>();
+            if (0 < itemObjs[1].Length)
+            {
+                string[] percentStrings = itemObjs[1].Split(new char[] { _separator1 });
+                for(int k = 0; k < percentStrings.Length; k++)
+                {
+                    table.Percents.Add(Convert.ToInt32(percentStrings[k]));
+                }
+            }
+
+            PercentsTable.Add(table);
+        }
+    }
+
+    /// <summary>
+    /// Loads both tables once; a missing asset leaves its table empty and still marks the data as
+    /// loaded.
+    /// </summary>
+    public void LoadAllTable()
+    {
+        if (!IsLoaded)
+        {
+            parsePropTable();
+            parsePercentTable();
+
+            IsLoaded = true;
+        }
+    }
+}

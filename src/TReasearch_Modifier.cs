@@ -1,0 +1,174 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public class TReasearch_Modifier
+{
+    public Dictionary<int, TReasearch_TPropertys> AllProps;
+    public List<int>[] AllLevelUnlocked;
+
+    public int[]  AllUplvlMap;
+    public List<int> AllUpProps;
+
+    public bool bShouldConstraint = true;   
+
+    public TReasearch_Modifier() { }
+
+    /// <summary>
+    /// Levels above 25 share the last slot, so every upgrade set to level 25 or higher opens
+    /// together. Each slot is emptied and nulled after use, so a level unlocks its upgrades only
+    /// once.
+    /// </summary>
+    public void UnlockUseLevel(int Level)
+    {
+        int _v_Level = Level;
+        _v_Level = Mathf.Min(_v_Level, 25);
+        if (AllLevelUnlocked[_v_Level] != null)
+        {
+            for (int i = 0; i < AllLevelUnlocked[_v_Level].Count; i++)
+            {
+                AllUpProps.Add(AllLevelUnlocked[_v_Level][i]);
+            }
+
+            AllLevelUnlocked[_v_Level].Clear();
+            AllLevelUnlocked[_v_Level] = null;
+        }
+    }
+
+    /// <summary>
+    /// Takes effect only when id is the choice shown at that slot. The first pick releases the
+    /// follow-up upgrades once, and the upgrade leaves the pool when its Count reaches zero.
+    /// </summary>
+    public void TryRemove(int index, int id)
+    {
+        if (AllUpProps.Count > 0 && id == AllUplvlMap[index])
+        {
+            // A Count of zero or less is never decremented, so such an upgrade stays in the pool.
+            if (0 < AllProps[id].Count)
+            {
+                AllProps[id].Count--;
+            }
+            if (AllProps[id].NextUnlocked != null)
+            {
+                for (int i = 0; i < AllProps[id].NextUnlocked.Length; i++)
+                {
+                    int _id = AllProps[id].NextUnlocked[i];
+                    AllUpProps.Add(_id);
+                }
+
+                AllProps[id].NextUnlocked = null;
+            }
+            if (AllProps[id].Count == 0)
+            {
+                AllUpProps.Remove(id);
+            }
+        }
+    }
+
+    /// <summary>
+    /// On levels 5 and 15, with even odds, places upgrade 10 into the first shown slot whose ID is
+    /// below 100, if it still has Count left.
+    /// </summary>
+    public void ApplyCheat(int level)
+    {
+        if (0 < AllUpProps.Count)
+        {
+            if (level == 5 || level == 15)
+            {
+                if (1 <= UnityEngine.Random.Range(0, 2))
+                {
+                    int _id = 10;
+                    if (0 < AllProps[_id].Count)
+                    {
+                        for (int i = 0; i < 3; i++)
+                        {
+                            if (AllUplvlMap[i] < 100)
+                            {
+                                AllUplvlMap[i] = _id;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Fills the three choice slots from the shuffled pool; slots without a candidate get -1.
+    /// </summary>
+    public void ApplyShuffle()
+    {
+        MathUtility.RandomShuffle<int>(ref AllUpProps);
+        int show = Mathf.Min(AllUpProps.Count, 3);
+        for (int i = 0; i < show; i++)
+            AllUplvlMap[i] = AllUpProps[i];
+        for (int i = show; i < 3; i++)
+            AllUplvlMap[i] = -1;
+    }
+
+    /// <summary>
+    /// Copies each definition so that picks change only this instance and never the shared table.
+    /// The key argument is not used.
+    /// </summary>
+    public void BuildAllPropertys(string key)
+    {
+        AllProps = new Dictionary<int, TReasearch_TPropertys>();
+        // 26 slots cover levels 0 to 25; higher unlock levels are clamped to 25.
+        AllLevelUnlocked = new List<int>[26];
+
+        AllUplvlMap = new int[3];
+        AllUpProps = new List<int>();
+
+        Dictionary<int, TReasearch_TPropertys> _all = Singleton<TReasearch_DataTable>.Instance.PropsTable;
+        foreach (KeyValuePair<int, TReasearch_TPropertys> val in _all)
+        {
+            TReasearch_TPropertys table = new TReasearch_TPropertys();
+
+            table.ID = val.Value.ID;
+            table.Count = val.Value.Count;
+
+            table.Firsted = val.Value.Firsted;
+            // Upgrades with a positive Firsted are open from the start.
+            if (0 < table.Firsted)
+            {
+                AllUpProps.Add(table.ID);
+            }
+
+            table.LevelUnlocked = val.Value.LevelUnlocked;
+            if (0 < table.LevelUnlocked)
+            {
+                int _v_level = Mathf.Min(table.LevelUnlocked, 25);
+                if (AllLevelUnlocked[_v_level] == null)
+                {
+                    AllLevelUnlocked[_v_level] = new List<int>();
+                }
+
+                if (!AllLevelUnlocked[_v_level].Contains(table.ID))
+                {
+                    AllLevelUnlocked[_v_level].Add(table.ID);
+                }
+            }
+
+            table.NextUnlocked = null;
+            if (val.Value.NextUnlocked != null)
+            {
+                table.NextUnlocked = new int[val.Value.NextUnlocked.Length];
+                for (int i = 0; i < table.NextUnlocked.Length; i++)
+                    table.NextUnlocked[i] = val.Value.NextUnlocked[i];
+            }
+
+            table.MakeUnitID = val.Value.MakeUnitID;
+            table.MakeUnitNums = val.Value.MakeUnitNums;
+
+            table.ICON = val.Value.ICON;
+
+            AllProps.Add(table.ID, table);
+        }
+
+        if (bShouldConstraint)
+        {
+            ApplyShuffle();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+// 軍營
+public class Waypos_Barrack : Waypos {
+	/// <summary>
+	/// Barrack waypoint holding a needed strength and its linked AINeutral data.
+	/// </summary>
+	[SerializeField]
+	protected int needStrength;
+	[SerializeField]
+	protected AINeutral Associated;	// 關聯性 Neutral 資料
+}
