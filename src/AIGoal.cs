@@ -19,7 +19,7 @@ public class AIGoal_AttackTarget : AIGoalComposite {
     
     protected AIRobot aSelf;
 
-    public AIGoal_AttackTarget(AController aCtl): base(aCtl, (int)EAI_GOAL.AttackTarget) {
+    public AIGoal_AttackTarget(AController aCtl): base(aCtl, (int)E_GOALTYPE.ATTACK_TARGET) {
         aSelf = aCtl as AIRobot;
     }
 
@@ -88,7 +88,7 @@ public class AIGoal_AttackToPosition : AIGoalComposite {
     
     protected Vector3   destPos;
 
-    public AIGoal_AttackToPosition(AController aCtl, Vector3 dp): base(aCtl, (int) EAI_GOAL.AttackToPosition) {
+    public AIGoal_AttackToPosition(AController aCtl, Vector3 dp): base(aCtl, (int) E_GOALTYPE.ATTACK_TO_POSITION) {
         destPos = dp;
     }
     
@@ -121,7 +121,7 @@ public class AIGoal_FollowPath : AIGoalComposite {
     protected List<Vector3> followPath;
     protected bool          followAttackTo;
 
-    public AIGoal_FollowPath(AController aCtl, List<Vector3> navPath, bool isAttackTo): base(aCtl, (int) EAI_GOAL.FollowPath) {
+    public AIGoal_FollowPath(AController aCtl, List<Vector3> navPath, bool isAttackTo): base(aCtl, (int) E_GOALTYPE.FOLLOW_PATH) {
         followPath = navPath;
         followAttackTo = isAttackTo;
     }
@@ -166,7 +166,7 @@ public class AIGoal_FollowPath : AIGoalComposite {
 /// </summary>
 public class AIGoal_MoveToBarrack : AIGoalComposite {
     
-    public AIGoal_MoveToBarrack(AController aCtl): base(aCtl, (int) EAI_GOAL.MoveToBarrack) {
+    public AIGoal_MoveToBarrack(AController aCtl): base(aCtl, (int) E_GOALTYPE.MOVE_TO_BARRACK) {
 
     }
 
@@ -192,7 +192,7 @@ public class AIGoal_MoveToPosition : AIGoalComposite {
     
     protected Vector3   destPos;
 
-    public AIGoal_MoveToPosition(AController aCtl, Vector3 dp): base(aCtl, (int) EAI_GOAL.MoveToPosition) {
+    public AIGoal_MoveToPosition(AController aCtl, Vector3 dp): base(aCtl, (int) E_GOALTYPE.MOVE_TO_POSITION) {
         destPos = dp;
     }
     
@@ -222,7 +222,7 @@ public class AIGoal_MoveToPosition : AIGoalComposite {
 /// </summary>
 public class AIGoal_Recruit : AIGoalBase {
     
-    public AIGoal_Recruit(AController aCtl): base(aCtl, (int) EAI_GOAL.DoRecruit) {
+    public AIGoal_Recruit(AController aCtl): base(aCtl, (int) E_GOALTYPE.RECRUIT) {
 
     }
 
@@ -255,14 +255,14 @@ public class AIGoal_Recruit : AIGoalBase {
 /// </summary>
 public class AIGoal_Thinker : AIGoalThink {
     
-    public AIGoal_Thinker(AController aCtl): base(aCtl, (int) EAI_GOAL.Thinking) {
+    public AIGoal_Thinker(AController aCtl): base(aCtl, (int) E_GOALTYPE.THINK) {
         
     }
     
     public void AddGoal_Recruit() {
         // Adding a goal that is not already present replaces all current goals; repeated calls for
         // a present goal change nothing.
-        if (IsNotPresent((int)EAI_GOAL.DoRecruit)) {
+        if (IsNotPresent((int)E_GOALTYPE.RECRUIT)) {
             // clear all before add
             RemoveAllSubgoals();
 			// Recruit
@@ -271,7 +271,7 @@ public class AIGoal_Thinker : AIGoalThink {
     }
 
     public void AddGoal_MoveToBarrack() {
-        if (IsNotPresent((int)EAI_GOAL.MoveToBarrack)) {
+        if (IsNotPresent((int)E_GOALTYPE.MOVE_TO_BARRACK)) {
             // clear all before add
             RemoveAllSubgoals();
             PushSubgoal(new AIGoal_MoveToBarrack(Instigator));
@@ -290,7 +290,7 @@ public class AIGoal_Thinker : AIGoalThink {
     }
 
     public void AddGoal_AttackTarget() {
-        if (IsNotPresent((int)EAI_GOAL.AttackTarget)) {
+        if (IsNotPresent((int)E_GOALTYPE.ATTACK_TARGET)) {
             // clear all before add
             RemoveAllSubgoals();
             PushSubgoal(new AIGoal_AttackTarget(Instigator));

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameOpenTK;
-using MathOpenTK;
 
 // 一般戰鬥部隊
 public class ASoldier : AAgent {

@@ -130,7 +130,7 @@ public class GameMode_Capture : GameMode {
             currTeamID = 2;
             this.doBotInitSpawn(mnum, (int)AIRobot.EAI_TYPE.VARY_HARD);
             this.doBotInitSpawn(cnum, (int)AIRobot.EAI_TYPE.MIDDILE);
-            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.EASY);
+            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.LOW);
         }
 
         // This coroutine has no stop condition. Each InitBots call starts another one, which runs

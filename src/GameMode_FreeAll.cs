@@ -132,7 +132,7 @@ public class GameMode_FreeAll : GameMode {
             currTeamID = 2;
             this.doBotInitSpawn(mnum, (int)AIRobot.EAI_TYPE.VARY_HARD);
             this.doBotInitSpawn(cnum, (int)AIRobot.EAI_TYPE.MIDDILE);
-            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.EASY);
+            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.LOW);
         }
 
         StartCoroutine(this.doBotRespawn());

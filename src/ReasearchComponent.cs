@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using GameOpenTK;
-using MathOpenTK;
 
 // 研究組件
 public class ReasearchComponent : MonoEnhance {

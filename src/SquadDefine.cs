@@ -41,7 +41,10 @@ public enum EFORMATION
     /// <summary>包围方阵</summary>
 	SQUARE = 11,
 	DIAMOND = 12,
-	TRIANGLE = 13
+	TRIANGLE = 13,
+    TRIAL = 14,
+    COUPLE = 15,
+    FMT_FREE = 16
     
 }
 
@@ -59,6 +62,7 @@ public enum EREASEARCH_UPGRADE
     EYE_VIEW = 5,    
     /// <summary>经典值增加 EXPER_GAINUP </summary>
     EXPER_GAINUP = 6,     
+    AddFormation = 7,
     
     /// <summary>
     /// The aliases share a value with the base member, and the members after them count up from it:
@@ -108,14 +112,20 @@ public enum EREASEARCH_UPGRADE
     MEDIC_LV1 = 51,
     /// <summary> 急救兵 等级 </summary>
     MEDIC_LV2,
+    TROOPS_UPPER_LIMIT_MEDIC = 53,
+    MEDIC_PPL = 54,
     /// <summary> 神族 等级 </summary>
     GOD_LV1 = 56,
     /// <summary> 神族 等级 </summary>
     GOD_LV2,
+    TROOPS_UPPER_LIMIT_GOD = 58,
+    GOD_PPL = 59,
     /// <summary> 萨满 等级 </summary>
     SHAMAN_LV1 = 61,
     /// <summary> 萨满 等级 </summary>
     SHAMAN_LV2,
+    TROOPS_UPPER_LIMIT_SHAMAN = 63,
+    SHAMAN_PPL = 64,
 
     /// <summary> 3x3火焰兵交流 </summary>
     TRADE_FIREBAT_3x3 = 101,

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+// Skeleton: finished under issue 5.
+public class FactoryPawns : MonoSingleton<FactoryPawns>
+{
+    public ACharacter CreatePawnByID(int unitID, Vector3 pos, Quaternion rot)
+    {
+        return null;
+    }
+
+    public ACharacter CreateHerosByID(int unitID, Vector3 pos, Quaternion rot)
+    {
+        return null;
+    }
+
+    public void Despawn(GameObject go)
+    {
+    }
+}
