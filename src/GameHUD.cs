@@ -16,6 +16,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 	public HUDTradeRegions hudTradeRegions;
 	public HUDResearchRegions hudResearchRegions;
 	public HUDFormationRegions hudFormationRegion;
+	public HUDSoldierMadeRegions hudSoldierMadeRegion;
 	public HUDPanel_OverGame hudPanelOverGame;
 	public HUDPanel_VictoryGame hudPanelVictoryGame;
 	/// <summary>
@@ -83,6 +84,9 @@ public class GameHUD : MonoSingleton<GameHUD>
 		
 		if(null != hudFormationRegion){
 			hudFormationRegion.BindPlayer(aiCtrl);
+		}
+		if(null != hudSoldierMadeRegion){
+			hudSoldierMadeRegion.BindPlayer(aiCtrl);
 		}
 	}
 	
@@ -159,6 +163,9 @@ public class GameHUD : MonoSingleton<GameHUD>
 		
 		if(null != hudFormationRegion){
 			hudFormationRegion.UnbindPlayer();
+		}
+		if(null != hudSoldierMadeRegion){
+			hudSoldierMadeRegion.UnbindPlayer();
 		}
 	}
 	#endregion
