@@ -3,7 +3,7 @@ using UnityEngine;
 // Skeleton: finished under issue 4.
 public class BaseMoveComponent : MonoBehaviour
 {
-    public float MaxSpeed = 1f;
+    public float MaxSpeed = 2f;
     public float SpeedModifier = 1f;
 
     public float ModifiedMaxSpeed { get { return MaxSpeed * SpeedModifier; } }

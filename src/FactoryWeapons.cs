@@ -3,6 +3,9 @@ using UnityEngine;
 // Skeleton: finished under issue 5.
 public class FactoryWeapons : MonoSingleton<FactoryWeapons>
 {
+    /// <summary>Weapon prefabs; a weapon's ID is its index here.</summary>
+    public GameObject[] WeaponPrefabs;
+
     public int GetWeaponID(GameObject prefab)
     {
         return -1;

@@ -18,8 +18,10 @@ public class Weapon : MonoBehaviour
         }
     }
 
-    public string WeaponClass;
+    public string WeaponClass = "Gun";
     public float FireRange = 3f;
+    public int Damage = 10;
+    public float FireInterval = 1f;
     public TFireComponent FireComponent = new TFireComponent();
 
     public bool IsFiring { get; protected set; }
