@@ -13,8 +13,7 @@ public class TTrade_Modifier
     public List<int> AllBaseProps;
     protected List<int> AllPercents;
     /// <summary>
-    /// Row 0 is always the base pool; a matching rating adds the percents of the row before it, so
-    /// a match at index 1 adds nothing extra.
+    /// Row 0 is always the base pool; a matching rating adds the percents of its own row.
     /// </summary>
     public void ApplyShuffle(int ratID)
     {
@@ -24,7 +23,7 @@ public class TTrade_Modifier
         {
             if (ratID == Singleton<TTrade_DataTable>.Instance.RatingsTable[i].Rating)
             {
-                ratIndex = Mathf.Max(0, i - 1);
+                ratIndex = i;
                 break;
             }
         }
