@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class GestureTests
+{
+    static Gesture_Recognize.Result recognize(List<Vector2> stroke)
+    {
+        // The steps of Gesture_Touch.doFormationPoints.
+        var rcog = new Gesture_Recognize(stroke, -1, string.Empty);
+        List<Vector2> world = rcog.Resample(64);
+        Assert.Equal(stroke[0], world[0]);
+        rcog.Normalize();
+        return rcog.Recognize(Singleton<Gesture_Library>.Instance, false);
+    }
+
+    [Fact]
+    public void EachTemplateIsRecognisedAtAnySizeAndPlaceAndScribblesAreNot()
+    {
+        Gesture_Library library = Singleton<Gesture_Library>.Instance;
+        library.LoadLibrary();
+        library.LoadLibrary();
+        // V to TRIANGLE: the formations drawn, not picked from the panel or kept for the AI.
+        Assert.Equal(new[] { 5, 6, 7, 8, 9, 10, 11, 12, 13 }, library.Templates.ConvertAll(t => t.ID));
+
+        foreach (Gesture_Recognize template in library.Templates)
+        {
+            var stroke = new List<Vector2>();
+            for (int i = 0; i < template.Points.Count; i += 2)
+                stroke.Add(template.Points[i] * 7f + new Vector2(30f, -12f));
+            Assert.Equal(template.ID, recognize(stroke).ID);
+        }
+
+        var line = new List<Vector2> { new Vector2(0f, 0f), new Vector2(4f, 0f) };
+        var zigzag = new List<Vector2> { new Vector2(0f, 0f), new Vector2(1f, 3f), new Vector2(2f, 0.5f),
+            new Vector2(3f, 3.5f), new Vector2(4f, 1f), new Vector2(2f, 2f) };
+        Assert.True(0 > recognize(line).ID);
+        Assert.True(0 > recognize(zigzag).ID);
+    }
+
+    static AIPlayer makePlayer()
+    {
+        // As LoaderScript and GameMode do.
+        Singleton<TReasearch_DataTable>.Instance.LoadAllTable();
+        Singleton<TTrade_DataTable>.Instance.LoadAllTable();
+        var go = new GameObject("Player");
+        go.AddComponent<UpgradeComponent>();
+        go.AddComponent<ReasearchComponent>().Respawn();
+        AIPlayer player = go.AddComponent<AIPlayer>();
+        Engine.SetField(player, "tacticalTeam", new TacticalGroup(0));
+        return player;
+    }
+
+    static GameObject makeCard(GameObject panel, int i, out Image icon, out Image mask)
+    {
+        var card = new GameObject("Card" + i);
+        card.transform.SetParent(panel.transform);
+        card.AddComponent<Button>();
+        card.AddComponent<TweenFlipCards>();
+        icon = new GameObject("Icon").AddComponent<Image>();
+        icon.transform.SetParent(card.transform);
+        mask = new GameObject("Mask").AddComponent<Image>();
+        mask.transform.SetParent(card.transform);
+        return card;
+    }
+
+    [Fact]
+    public void TradeCardsThatCannotBeAffordedAreGreyAndTradeNothing()
+    {
+        Engine.Reset();
+        Messenger.RemoveAllListener();
+        AIPlayer player = makePlayer();
+        player.TradeModifier = new TTrade_Modifier();
+        player.TradeModifier.BuildAllPropertys();
+
+        var panel = new GameObject("Trade");
+        HUDTradeRegions hud = panel.AddComponent<HUDTradeRegions>();
+        hud.hudList = new HUDTradeRegions.HUDUpgrade[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var up = new HUDTradeRegions.HUDUpgrade();
+            up.GO = makeCard(panel, i, out up.Icon, out up.MaskGray);
+            up.Btn = up.GO.GetComponent<Button>();
+            up.TFC = up.GO.GetComponent<TweenFlipCards>();
+            hud.hudList[i] = up;
+        }
+        panel.SetActive(false);
+        hud.BindPlayer(player);
+
+        // The empty squad has none of the units that any trade gives away.
+        Messenger<AIPlayer>.Broadcast(MessageTypes.PlayerTradeEnter, player);
+        Engine.Run(0.5f);
+        Assert.True(panel.activeSelf);
+        foreach (HUDTradeRegions.HUDUpgrade up in hud.hudList)
+        {
+            Assert.False(up.Btn.interactable);
+            Assert.Equal(Color.gray, up.Icon.color);
+            Assert.Equal(1f, up.GO.transform.localScale.x);
+        }
+
+        hud.OnClicked(hud.hudList[0].GO);
+        Engine.Run(1.5f);
+        Assert.Equal(0, player.TeamAgentCount);
+        Assert.False(panel.activeSelf);
+        Assert.Equal(0f, hud.hudList[0].GO.transform.localScale.x);
+        Assert.Equal(0, Engine.LoggedExceptions);
+        Messenger.RemoveAllListener();
+    }
+
+    [Fact]
+    public void ResearchCardsStayOfferedWhileLevelsRemainUnspent()
+    {
+        Engine.Reset();
+        AIPlayer player = makePlayer();
+
+        var panel = new GameObject("Research");
+        HUDResearchRegions hud = panel.AddComponent<HUDResearchRegions>();
+        hud.hudList = new HUDResearchRegions.HUDUpgrade[3];
+        for (int i = 0; i < 3; i++)
+        {
+            var up = new HUDResearchRegions.HUDUpgrade();
+            up.GO = makeCard(panel, i, out up.Icon, out up.MaskGray);
+            up.Locked = up.MaskGray;
+            up.Btn = up.GO.GetComponent<Button>();
+            up.TFC = up.GO.GetComponent<TweenFlipCards>();
+            hud.hudList[i] = up;
+        }
+        panel.SetActive(false);
+        hud.BindPlayer(player);
+
+        // Two levels gained at once leave two picks.
+        hud.OnNotify_UpgradeLevel(player, 1, 3);
+        Engine.Run(0.5f);
+        Assert.True(panel.activeSelf);
+
+        hud.OnClicked(hud.hudList[0].GO);
+        Engine.Run(1.5f);
+        Assert.True(panel.activeSelf);
+        foreach (HUDResearchRegions.HUDUpgrade up in hud.hudList)
+        {
+            Assert.True(up.Btn.interactable);
+            Assert.Equal(1f, up.GO.transform.localScale.x);
+        }
+
+        hud.OnClicked(hud.hudList[1].GO);
+        Engine.Run(1.5f);
+        Assert.False(panel.activeSelf);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+}
