@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Skeleton: finished under issue 5.
+/// <summary>
+/// Drops the bubble and tombstone pickups on the ground.
+/// </summary>
 public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
 {
     public GameObject BubblePrefab;
@@ -8,11 +10,20 @@ public class FactoryDroppedPickup : MonoSingleton<FactoryDroppedPickup>
 
     public DroppedPickup DropBubble(Vector3 pos)
     {
-        return null;
+        return doDrop(BubblePrefab, pos);
     }
 
     public DroppedPickup DropTombStone(Vector3 pos)
     {
-        return null;
+        return doDrop(TombStonePrefab, pos);
+    }
+
+    protected DroppedPickup doDrop(GameObject prefab, Vector3 pos)
+    {
+        if (null == prefab)
+            return null;
+
+        GameObject go = Instantiate(prefab, pos, Quaternion.identity) as GameObject;
+        return go.GetComponent<DroppedPickup>();
     }
 }

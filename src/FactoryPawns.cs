@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Skeleton: finished under issue 5.
+/// <summary>
+/// Makes soldiers and heroes from their prefab lists, by ID, and takes them away again.
+/// </summary>
 public class FactoryPawns : MonoSingleton<FactoryPawns>
 {
     /// <summary>Soldier prefabs by unit ID.</summary>
@@ -10,15 +12,34 @@ public class FactoryPawns : MonoSingleton<FactoryPawns>
 
     public ACharacter CreatePawnByID(int unitID, Vector3 pos, Quaternion rot)
     {
-        return null;
+        return doCreate(PawnPrefabs, unitID, pos, rot);
     }
 
     public ACharacter CreateHerosByID(int unitID, Vector3 pos, Quaternion rot)
     {
-        return null;
+        return doCreate(HeroPrefabs, unitID, pos, rot);
     }
 
     public void Despawn(GameObject go)
     {
+        if (null != go)
+        {
+            Destroy(go);
+        }
+    }
+
+    // An ID outside the list, or an empty entry, makes nothing.
+    protected ACharacter doCreate(GameObject[] prefabs, int unitID, Vector3 pos, Quaternion rot)
+    {
+        if (null == prefabs || 0 > unitID || unitID >= prefabs.Length || null == prefabs[unitID])
+            return null;
+
+        GameObject go = Instantiate(prefabs[unitID], pos, rot) as GameObject;
+        ACharacter pawn = go.GetComponent<ACharacter>();
+        if (null != pawn)
+        {
+            pawn.AvatarID = unitID;
+        }
+        return pawn;
     }
 }
