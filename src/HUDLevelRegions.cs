@@ -28,8 +28,7 @@ public class HUDLevelRegions : MonoBehaviour {
         currUpgradeComp.OnNotify_ExpersChanged  += OnNotify_ExpersChanged;
         currUpgradeComp.OnNotify_LevelUpdate    += OnNotify_LevelUpdate;
 
-        // Max of 0 divides by zero here, giving a non-finite bar value until the next real event.
-        OnNotify_ExpersChanged(currPlayer, currUpgradeComp.CurrentExper, 0);
+        OnNotify_ExpersChanged(currPlayer, currUpgradeComp.CurrentExper, Singleton<DataTable>.Instance.GetLevelExper(currUpgradeComp.CurrentLevel));
         OnNotify_LevelUpdate(currPlayer, currUpgradeComp.CurrentLevel);
     }
 

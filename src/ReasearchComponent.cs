@@ -158,8 +158,7 @@ public class ReasearchComponent : MonoEnhance {
 			allCachedValue[(int)EREASEARCH_UPGRADE.TROOPS_UPPER_LIMIT_GOD] += TROOPS_NUMS;	// 部隊人數
 			allCachedValue[(int)EREASEARCH_UPGRADE.GOD_PPL]++;								// 人數+1
 			if (EREASEARCH_UPGRADE.GOD_LV2 == eRU) {
-				// The GOD level 2 adds to MEDIC_AMOUNT, not to GOD_AMOUNT.
-				allCachedValue[(int)EREASEARCH_UPGRADE.MEDIC_AMOUNT] += 1;					// 回復用量
+				allCachedValue[(int)EREASEARCH_UPGRADE.GOD_AMOUNT] += 1;					// 回復用量
 			}
 			break;
 		// 術士能力
