@@ -168,15 +168,15 @@ public class ASoldier : AAgent {
 			if (0f < currentShield) {
 				// 護盾扣血值
 				float diff = currentShield - baseDamage;
-				// Shield 5 against 8 damage: shield drops to 0 and reduction is 3, so armour is
-				// skipped on that hit.
+				// Shield 5 against 8 damage: shield drops to 0 and reduction is 5, so 3 gets through
+				// and armour is skipped on that hit.
 				if (0f <= diff) {
 					currentShield = diff;
 					reduction = baseDamage;
 				}
 				else {
 					currentShield = 0f;
-					reduction = -diff;
+					reduction = baseDamage + diff;
 				}
 			}
 			else if (0 < CurrentArmor) {

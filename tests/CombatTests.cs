@@ -1,0 +1,383 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rules of combat, pickups, score and levels, on objects built the way the scenes build them.
+/// Agents are given their TacticalAgent by hand; units that a controller spawns through its
+/// TacticalGroup are not stepped, since they need the squad classes of issue 4.
+/// </summary>
+public class CombatTests
+{
+    // A soldier prefab with what its scripts read without a null check, and a weapon child.
+    static GameObject SoldierPrefab<T>(string name) where T : ASoldier
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            GameObject go = new GameObject(name);
+            go.AddComponent<BaseMoveComponent>();
+            go.AddComponent<Rigidbody>();
+            go.AddComponent<SphereCollider>();
+            Animator animator = go.AddComponent<Animator>();
+            SpriteRenderer body = child(go, "Body").AddComponent<SpriteRenderer>();
+            TweenColor skin = body.gameObject.AddComponent<TweenColor>();
+            skin.enabled = false;
+            TweenPosition move = body.gameObject.AddComponent<TweenPosition>();
+            move.enabled = false;
+            SpriteRenderer flag = child(go, "Flag").AddComponent<SpriteRenderer>();
+            Weapon gun = child(go, "Gun").AddComponent<Weapon>();
+            gun.FireRange = 3f;
+            gun.Damage = 10;
+            gun.FireInterval = 1f;
+
+            T soldier = go.AddComponent<T>();
+            AAgent.AvatarSkin avatar = new AAgent.AvatarSkin();
+            avatar.Body = body;
+            avatar.Twc = skin;
+            Engine.SetField(soldier, "AvatarSkins", avatar);
+            Engine.SetField(soldier, "TeamFlags", flag);
+            Engine.SetField(soldier, "MoveTP_Anim", move);
+            if (soldier is AST_Marine || soldier is AST_Firebat) Engine.SetField(soldier, "animator", animator);
+            return go;
+        });
+    }
+
+    static GameObject child(GameObject parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static GameObject PickupPrefab<T>(string name, float lifeTime) where T : DroppedPickup
+    {
+        return Engine.BuildPrefab(() =>
+        {
+            GameObject go = new GameObject(name);
+            SpriteRenderer spr = go.AddComponent<SpriteRenderer>();
+            go.AddComponent<SphereCollider>();
+            T pickup = go.AddComponent<T>();
+            Engine.SetField(pickup, "PickupSpr", spr);
+            Engine.SetField(pickup, "LifeTime", lifeTime);
+            if (pickup is DroppedPickup_Bubble)
+            {
+                DroppedPickup_Bubble.TSoliderElem elem = new DroppedPickup_Bubble.TSoliderElem();
+                elem.ID = 0;
+                elem.Spr = new Sprite();
+                Engine.SetField(pickup, "elems", new DroppedPickup_Bubble.TSoliderElem[] { elem });
+            }
+            return go;
+        });
+    }
+
+    // A controller as the team prefabs carry it, with research respawned and an empty group.
+    static AIController MakeController(int team, Color color)
+    {
+        GameObject go = new GameObject("Team" + team);
+        go.SetActive(false);
+        go.AddComponent<ScoreComponent>();
+        go.AddComponent<UpgradeComponent>();
+        go.AddComponent<ReasearchComponent>();
+        AIController ctl = go.AddComponent<AIController>();
+        go.SetActive(true);
+        ctl.TeamID = team;
+        ctl.TeamColor = color;
+        ctl.ReasearchComp.Respawn();
+        ctl.ScoreComp.AttachTo(ctl);
+        ctl.UpgradeComp.AttachTo(ctl);
+        Engine.SetField(ctl, "tacticalTeam", new TacticalGroup(team));
+        return ctl;
+    }
+
+    static T Spawn<T>(GameObject prefab, Vector3 pos, AIController ctl, TacticalAgent tAgent) where T : ASoldier
+    {
+        T soldier = ((GameObject)Object.Instantiate(prefab, pos, Quaternion.identity)).GetComponent<T>();
+        soldier.PossessedBy(ctl, tAgent);
+        soldier.Respawn();
+        return soldier;
+    }
+
+    static void MakeSpawnPool(GameObject marinePrefab)
+    {
+        GameObject pool = new GameObject("SpawnPool");
+        pool.AddComponent<FactoryPawns>().PawnPrefabs = new GameObject[] { marinePrefab };
+        FactoryDroppedPickup drops = pool.AddComponent<FactoryDroppedPickup>();
+        drops.BubblePrefab = PickupPrefab<DroppedPickup_Bubble>("Bubble", 30f);
+        drops.TombStonePrefab = PickupPrefab<DroppedPickup_TombStone>("TombStone", 2f);
+        pool.AddComponent<FactoryWeapons>();
+    }
+
+    [Fact]
+    public void HitSpendsTheShieldBeforeArmourReducesIt()
+    {
+        Engine.Reset();
+        GameObject marine = SoldierPrefab<AST_Marine>("Marine");
+        AIController teamA = MakeController(1, Color.green);
+        AIController teamB = MakeController(2, Color.red);
+
+        TacticalAgent aim = new TacticalAgent();
+        AST_Marine shooter = Spawn<AST_Marine>(marine, Vector3.zero, teamA, aim);
+        AST_Marine target = Spawn<AST_Marine>(marine, new Vector3(2f, 0f, 0f), teamB, new TacticalAgent());
+        Engine.SetField(target, "InitialShield", 3f);
+        Engine.SetField(target, "InitialArmor", 2);
+        target.Respawn();
+        aim.AttackTarget = target;
+
+        // The shield of 3 takes 3 of the 10 damage and goes.
+        Engine.Step();
+        Assert.True(shooter.IsFiring);
+        Assert.Equal(93, target.Health);
+        Assert.Equal(0, target.CurrentShield);
+
+        // One shot a fire interval; then the armour of 2 reduces 10 + 1 researched attack.
+        teamA.ReasearchComp.ModifyReasearch(EREASEARCH_UPGRADE.SOLDIER_ATTACKUP);
+        Engine.Run(0.9f);
+        Assert.Equal(93, target.Health);
+        Engine.Run(0.2f);
+        Assert.Equal(84, target.Health);
+
+        // Still firing, but the target has left the fire range.
+        target.Location = new Vector3(4f, 0f, 0f);
+        Engine.Run(2f);
+        Assert.Equal(84, target.Health);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void ResearchRaisesHealthPerUnitType()
+    {
+        Engine.Reset();
+        AIController team = MakeController(1, Color.green);
+        AST_Marine marine = Spawn<AST_Marine>(SoldierPrefab<AST_Marine>("Marine"), Vector3.zero, team, null);
+        AST_Marine hero = Spawn<AST_Marine>(SoldierPrefab<AST_Marine>("Hero"), Vector3.zero, team, null);
+        hero.IsHero = true;
+        AST_Firebat firebat = Spawn<AST_Firebat>(SoldierPrefab<AST_Firebat>("Firebat"), Vector3.zero, team, null);
+        ReasearchComponent research = team.ReasearchComp;
+
+        research.ModifyReasearch(EREASEARCH_UPGRADE.MARINE_HP);
+        Assert.Equal(new[] { 110, 100, 100 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+        research.ModifyReasearch(EREASEARCH_UPGRADE.MARINE_HERO_HP);
+        research.ModifyReasearch(EREASEARCH_UPGRADE.FIREBAT_HP);
+        Assert.Equal(new[] { 110, 150, 110 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+        research.ModifyReasearch(EREASEARCH_UPGRADE.SOLDIER_HPUP);
+        Assert.Equal(new[] { 120, 160, 120 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+
+        // The God's second level raises the God's revive amount, not the Medic's.
+        research.ModifyReasearch(EREASEARCH_UPGRADE.GOD_LV1);
+        research.ModifyReasearch(EREASEARCH_UPGRADE.GOD_LV2);
+        Assert.Equal(1, research.GodUpAmount);
+        Assert.Equal(0, research.MedicUpAmount);
+    }
+
+    [Fact]
+    public void OneGainOverSeveralLevelsRaisesOneEventAndStopsAtMaxLevel()
+    {
+        Engine.Reset();
+        UpgradeComponent upgrade = new GameObject("Player").AddComponent<UpgradeComponent>();
+        List<string> upgrades = new List<string>();
+        List<int> levels = new List<int>();
+        int exper = -1, maxExper = -1;
+        upgrade.OnNotify_UpgradeLevel += (ctl, oldValue, newValue) => upgrades.Add(oldValue + ">" + newValue);
+        upgrade.OnNotify_LevelUpdate += (ctl, value) => levels.Add(value);
+        upgrade.OnNotify_ExpersChanged += (ctl, value, max) => { exper = value; maxExper = max; };
+        upgrade.Respawn();
+        upgrade.MaxLevel = 6;
+        Assert.Equal(1, upgrade.CurrentLevel);
+
+        // Levels 1, 2 and 3 need 10, 15 and 20; 7 is left toward the 25 of level 4.
+        upgrade.AddExprs(10 + 15 + 20 + 7);
+        Assert.Equal(new[] { "1>4" }, upgrades);
+        Assert.Equal(new[] { 4 }, levels);
+        Assert.Equal(4, upgrade.CurrentLevel);
+        Assert.Equal(7, exper);
+        Assert.Equal(25, maxExper);
+
+        // Fractions add up.
+        upgrade.AddExprs(0.5f);
+        upgrade.AddExprs(0.5f);
+        Assert.Equal(8, upgrade.CurrentExper);
+
+        upgrade.AddExprs(1000f);
+        Assert.Equal(new[] { "1>4", "4>6" }, upgrades);
+        Assert.Equal(6, upgrade.CurrentLevel);
+        Assert.True(upgrade.IsUpperLimit);
+        Assert.Equal(0, upgrade.CurrentExper);
+
+        upgrade.AddExprs(1000f);
+        upgrade.AddLevels(2);
+        Assert.Equal(2, upgrades.Count);
+        Assert.Equal(6, upgrade.CurrentLevel);
+
+        // Levels given at once (cheats, bots levelled to the player) make one event too.
+        upgrade.Respawn();
+        upgrade.MaxLevel = 25;
+        upgrade.AddLevels(5);
+        Assert.Equal("1>6", upgrades[2]);
+        Assert.Equal(6, upgrade.CurrentLevel);
+    }
+
+    [Fact]
+    public void BestScoreIsSavedPerMapAndMarksANewRecordOnlyWhenBeaten()
+    {
+        Engine.Reset();
+        PlayerPrefs.DeleteAll();
+        PlayerPrefs.SetString("MapLastName", "Map_CP_01");
+        PlayerPrefs.SetInt("Map_CP_01_BestScore", 500);
+        PlayerPrefs.SetInt("Map_FA_01_BestScore", 900);
+        ScoreComponent score = new GameObject("Player").AddComponent<ScoreComponent>();
+        int shown = -1, shownBest = -1;
+        score.OnNotify_ScoreChanged += (ctl, value, best) => { shown = value; shownBest = best; };
+
+        score.Respawn();
+        score.ReadBestScore();
+        Assert.Equal(500, score.BestScore);
+
+        score.AddScore(300);
+        Assert.Equal(300, score.CurrentScore);
+        Assert.False(score.IsNewRecord);
+        Assert.Equal(500, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
+
+        score.AddScore(300);
+        Assert.True(score.IsNewRecord);
+        Assert.Equal(new[] { 600, 600 }, new[] { shown, shownBest });
+        Assert.Equal(600, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
+        Assert.Equal(900, PlayerPrefs.GetInt("Map_FA_01_BestScore"));
+
+        // A replay starts from nothing; a score set for a bot is no record.
+        score.Respawn();
+        Assert.Equal(0, score.CurrentScore);
+        Assert.False(score.IsNewRecord);
+        score.SetCurrentScore(5000, false);
+        Assert.False(score.IsNewRecord);
+        Assert.Equal(600, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
+
+        // A bot never reads a best score, and never writes one.
+        ScoreComponent bot = new GameObject("Bot").AddComponent<ScoreComponent>();
+        bot.Respawn();
+        bot.AddScore(2000);
+        Assert.Equal(600, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
+        Assert.False(PlayerPrefs.HasKey("_BestScore"));
+    }
+
+    [Fact]
+    public void KillDropsABubbleOrATombstoneAsTheChancesSay()
+    {
+        Engine.Reset();
+        Messenger.RemoveAllListener();
+        Messenger<AAgent, AAgent>.AddListener(MessageTypes.AgentDie, (dead, killer) => { });
+        GameObject marine = SoldierPrefab<AST_Marine>("Marine");
+        MakeSpawnPool(marine);
+        AIController killers = MakeController(1, Color.green);
+        AIController victims = MakeController(2, Color.red);
+        Engine.SetField(killers, "bShouldCapture", true);
+        killers.ReasearchComp.ModifyReasearch(EREASEARCH_UPGRADE.CAPTIVE_CHANCE);      // 100
+        for (int i = 0; i < 5; i++) killers.ReasearchComp.ModifyReasearch(EREASEARCH_UPGRADE.TOMBSTONE_CHANCE);
+        AST_Marine killer = Spawn<AST_Marine>(marine, Vector3.zero, killers, new TacticalAgent());
+
+        // A soldier hit by one team can be captured by it; a sure chance leaves a bubble.
+        AAgent victim = doVictim(victims, killer, true);
+        victim.TakeDamage(1000, killer.gameObject, Vector3.zero, Vector3.zero);
+        DroppedPickup_Bubble[] bubbles = Object.FindObjectsOfType<DroppedPickup_Bubble>();
+        Assert.Single(bubbles);
+        Assert.Empty(Object.FindObjectsOfType<DroppedPickup_TombStone>());
+        Assert.Equal(1, bubbles[0].TeamID);
+        Assert.Equal(0, bubbles[0].SoliderID);
+        Assert.Equal(Color.red, bubbles[0].GetComponent<SpriteRenderer>().color);
+        Assert.Equal(1, killers.UpgradeComp.CurrentExper);
+        Assert.Equal(10, killers.ScoreComp.CurrentScore);
+
+        // No capture: a tombstone of the dead unit's team.
+        doVictim(victims, killer, false).TakeDamage(1000, killer.gameObject, Vector3.zero, Vector3.zero);
+        DroppedPickup_TombStone[] stones = Object.FindObjectsOfType<DroppedPickup_TombStone>();
+        Assert.Single(stones);
+        Assert.Equal(2, stones[0].TeamID);
+
+        // A unit marked to disappear leaves nothing, nor does a kill against no chance.
+        AAgent marked = doVictim(victims, killer, true);
+        marked.NeedDisappear = true;
+        marked.TakeDamage(1000, killer.gameObject, Vector3.zero, Vector3.zero);
+        Engine.SetField(killers.ReasearchComp, "allCachedValue", new float[100]);
+        doVictim(victims, killer, true).TakeDamage(1000, killer.gameObject, Vector3.zero, Vector3.zero);
+        Assert.Single(Object.FindObjectsOfType<DroppedPickup_Bubble>());
+        Assert.Single(Object.FindObjectsOfType<DroppedPickup_TombStone>());
+        Engine.Step();
+        Assert.True(null == victim);
+
+        // Pickups show after their wait and go after their lifetime.
+        Assert.False(bubbles[0].GetComponent<Collider>().enabled);
+        Engine.Run(0.6f);
+        Assert.True(bubbles[0].GetComponent<Collider>().enabled);
+        Engine.Run(2f);
+        Assert.True(stones[0].HasHidden);
+        Assert.True(null == stones[0]);
+
+        // A bubble is taken once, giving a soldier at half health that leaves nothing behind.
+        killers.CaptureSoldier(bubbles[0]);
+        killers.CaptureSoldier(bubbles[0]);
+        AST_Marine[] all = Object.FindObjectsOfType<AST_Marine>();
+        Assert.Equal(2, all.Length);
+        Assert.Equal(50, all[1].Health);
+        Assert.True(all[1].NeedDisappear);
+        Assert.True(bubbles[0].HasHidden);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    static AAgent doVictim(AIController team, AST_Marine killer, bool hit)
+    {
+        AAgent victim = (AAgent)MonoSingleton<FactoryPawns>.Instance.CreatePawnByID(0, new Vector3(1f, 0f, 1f), Quaternion.identity);
+        victim.PossessedBy(team, null);
+        victim.Respawn();
+        if (hit) victim.TakeDamage(1, killer.gameObject, Vector3.zero, Vector3.zero);
+        return victim;
+    }
+
+    [Fact]
+    public void ReviveStopsAtTheTroopRoom()
+    {
+        Engine.Reset();
+        MakeSpawnPool(SoldierPrefab<AST_Marine>("Marine"));
+        AIController team = MakeController(1, Color.green);
+        float[] research = new float[100];
+        research[(int)EREASEARCH_UPGRADE.TROOPS_UPPER_LIMIT] = 2f;
+        Engine.SetField(team.ReasearchComp, "allCachedValue", research);
+        GameObject detect = new GameObject("Detect");
+        detect.SetActive(false);
+        detect.transform.SetParent(team.transform, false);
+        detect.AddComponent<SphereCollider>().isTrigger = true;
+        detect.GetComponent<SphereCollider>().radius = 3f;
+        Engine.SetField(detect.AddComponent<Trigger_DetectTomb>(), "Owner", team);
+        detect.SetActive(true);
+
+        Vector3[] places = { Vector3.right, Vector3.forward, Vector3.left, Vector3.back };
+        foreach (Vector3 place in places)
+        {
+            DroppedPickup_TombStone stone = (DroppedPickup_TombStone)MonoSingleton<FactoryDroppedPickup>.Instance.DropTombStone(place);
+            stone.TeamID = 2;
+        }
+
+        // Enemy stones are found once they show.
+        Engine.Step();
+        Assert.Empty(team.AllTS_Other);
+        Engine.Run(0.6f);
+        Assert.Equal(4, team.AllTS_Other.Count);
+        Assert.Empty(team.AllTS_Self);
+
+        // A stone already taken is passed over; room for two revives two of the other three.
+        List<DroppedPickup_TombStone> found = new List<DroppedPickup_TombStone>(team.AllTS_Other);
+        found[0].DestroyPickup();
+        Assert.True(team.ReviveSoldier(false, 5));
+        AST_Marine[] revived = Object.FindObjectsOfType<AST_Marine>();
+        Assert.Equal(2, revived.Length);
+        Assert.All(revived, m => Assert.Equal(30, m.Health));
+        Assert.All(revived, m => Assert.True(m.NeedDisappear));
+        Assert.True(found[1].HasHidden && found[2].HasHidden);
+        Assert.False(found[3].HasHidden);
+        Assert.Equal(new[] { found[3] }, team.AllTS_Other);
+        Assert.Equal(2, team.ScoreComp.CurrentScore);
+
+        // Neutral squads never revive.
+        Engine.SetField(team, "isAINeutral", true);
+        Assert.False(team.ReviveSoldier(false, 5));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+}
