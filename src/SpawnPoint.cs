@@ -1,6 +1,8 @@
 using UnityEngine;
 
-// Skeleton: finished under issue 4.
+/// <summary>
+/// A place where a team comes into the game: a point within its radius on the ground.
+/// </summary>
 public class SpawnPoint : MonoBehaviour
 {
     [SerializeField]
@@ -15,11 +17,15 @@ public class SpawnPoint : MonoBehaviour
 
     public Vector3 GetSpawnPos()
     {
-        return transform.position;
+        Vector2 rnd = Random.insideUnitCircle * radius;
+        Vector3 pos = transform.position;
+        pos.x += rnd.x;
+        pos.z += rnd.y;
+        return pos;
     }
 
     public bool InRange(Vector3 pos)
     {
-        return false;
+        return (pos - transform.position).SizeSquared2D() <= radius * radius;
     }
 }

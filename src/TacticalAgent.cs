@@ -1,8 +1,14 @@
 using UnityEngine;
 
-// Skeleton: finished under issue 4.
+/// <summary>
+/// One unit of a tactical group: the character it moves, its team, its attack target and its move
+/// goal.
+/// </summary>
 public class TacticalAgent
 {
+    /// <summary>How near (on the ground) the unit must be to its goal to count as there.</summary>
+    public const float ARRIVE_DIST = 0.1f;
+
     public ACharacter Instigator;
     public int TeamID;
     public int TeamRating;
@@ -10,11 +16,24 @@ public class TacticalAgent
     public Vector3 TargetPos;
     public bool HasMoveGoal;
 
+    public TacticalAgent(ACharacter instigator, int teamID)
+    {
+        Instigator = instigator;
+        TeamID = teamID;
+        if (null != instigator) TeamRating = instigator.TeamRating;
+    }
+
     public bool HasAttackGoal { get { return null != AttackTarget; } }
+
+    public void SetDestination(Vector3 pos)
+    {
+        TargetPos = pos;
+        HasMoveGoal = true;
+    }
 
     public bool HasArrived()
     {
-        return true;
+        return (Instigator.Location - TargetPos).SizeSquared2D() <= ARRIVE_DIST * ARRIVE_DIST;
     }
 
     public void ClearDestination()
