@@ -16,13 +16,6 @@ public class TacticalAgent
     public Vector3 TargetPos;
     public bool HasMoveGoal;
 
-    public TacticalAgent(ACharacter instigator, int teamID)
-    {
-        Instigator = instigator;
-        TeamID = teamID;
-        if (null != instigator) TeamRating = instigator.TeamRating;
-    }
-
     public bool HasAttackGoal { get { return null != AttackTarget; } }
 
     public void SetDestination(Vector3 pos)

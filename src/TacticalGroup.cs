@@ -27,7 +27,11 @@ public class TacticalGroup
 
     public TacticalAgent AddAgent(Transform agent)
     {
-        TacticalAgent tAgent = new TacticalAgent(agent.GetComponent<ACharacter>(), TeamID);
+        ACharacter aChar = agent.GetComponent<ACharacter>();
+        TacticalAgent tAgent = new TacticalAgent();
+        tAgent.Instigator = aChar;
+        tAgent.TeamID = TeamID;
+        tAgent.TeamRating = (null != aChar) ? aChar.TeamRating : 0;
         TeamAgents.Add(tAgent);
         if (null != OnNotify_AddAgent) OnNotify_AddAgent(tAgent, TeamAgents.Count - 1);
         return tAgent;
