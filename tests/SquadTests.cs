@@ -188,6 +188,9 @@ public class SquadTests
             corner = p;
         }
 
+        // A unit standing against the wall still finds its way out.
+        Assert.NotEmpty(NavigationManager.Instance.FindBestPath(new Vector3(-0.45f, 0f, 0f), to));
+
         Vector3 clear = new Vector3(-3f, 0f, 6f);
         Assert.Equal(new List<Vector3> { clear }, NavigationManager.Instance.FindBestPath(from, clear));
         Assert.Empty(NavigationManager.Instance.FindBestPath(from, new Vector3(10f, 0f, 0f)));

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 namespace PathFinder2D
 {
     /// <summary>
-    /// A* over a Grid's cells (eight ways, no cutting past a blocked corner), then the cell path
-    /// pulled straight wherever the line between two of its points is free.
+    /// A* over a Grid's free cells (eight ways, no cutting past a blocked corner; a start in
+    /// blocked cells may walk out of them), then the cell path pulled straight wherever the line
+    /// between two of its points is free.
     /// </summary>
     public static class AStar
     {
@@ -45,12 +46,13 @@ namespace PathFinder2D
                     break;
                 }
                 int cx = (int)(cur >> 32), cz = (int)cur;
+                // A unit that stands too near an obstacle may still walk out of it.
+                bool isEscaping = grid.IsBlocked(cx, cz);
                 for (int d = 0; d < 8; d++)
                 {
                     int nx = cx + dirX[d], nz = cz + dirZ[d];
                     if (nx < area[0] || nz < area[1] || nx > area[2] || nz > area[3]) continue;
-                    if (grid.IsBlocked(nx, nz)) continue;
-                    if (4 <= d && (grid.IsBlocked(nx, cz) || grid.IsBlocked(cx, nz))) continue;
+                    if (!isEscaping && (grid.IsBlocked(nx, nz) || (4 <= d && (grid.IsBlocked(nx, cz) || grid.IsBlocked(cx, nz))))) continue;
 
                     long next = Grid.Key(nx, nz);
                     float nextCost = cost[cur] + ((4 <= d) ? 1.4142135f : 1f);
