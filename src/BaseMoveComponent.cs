@@ -89,17 +89,16 @@ public class BaseMoveComponent : MonoBehaviour
     /// <summary>
     /// True when a body of the radius going straight from one point to the other (on the ground)
     /// would touch world geometry (the colliders of Targetables marked IsWorldGeometry) or, with
-    /// isAllObs, any other collider that is not a trigger and not this object's own.
+    /// isAllObs, the solid (not trigger) collider of any other Targetable, such as a unit or a
+    /// barrack. Colliders of no Targetable, like the floor, never obstruct.
     /// </summary>
     public bool IsPathObstructed(Vector3 from, Vector3 to, float radius, bool isAllObs)
     {
         foreach (Collider col in FindObjectsOfType<Collider>())
         {
-            if (!col.enabled || col.gameObject == gameObject) continue;
-
             Targetable tar = col.GetComponent<Targetable>();
-            bool isWorld = null != tar && tar.IsWorldGeometry;
-            if (!isWorld && !(isAllObs && !col.isTrigger)) continue;
+            if (!col.enabled || null == tar || col.gameObject == gameObject) continue;
+            if (!tar.IsWorldGeometry && !(isAllObs && !col.isTrigger)) continue;
 
             if (segmentTouches(from, to, radius, col)) return true;
         }

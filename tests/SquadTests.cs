@@ -24,7 +24,7 @@ public class SquadTests
         BoxCollider box = go.AddComponent<BoxCollider>();
         box.size = size;
         box.isTrigger = isTrigger;
-        if (isWorld) go.AddComponent<AObstacle>().IsWorldGeometry = true;
+        go.AddComponent<AObstacle>().IsWorldGeometry = isWorld;
         return go;
     }
 
@@ -198,10 +198,11 @@ public class SquadTests
     }
 
     [Fact]
-    public void PathObstructedByWorldGeometryOrWithAllObstaclesByAnySolidCollider()
+    public void PathObstructedByWorldGeometryOrWithAllObstaclesByAnySolidTargetable()
     {
         Engine.Reset();
         BaseMoveComponent mover = makeUnit("Mover", Vector3.zero, 1).MovementComponent;
+        new GameObject("Floor").AddComponent<BoxCollider>().size = new Vector3(60f, 0.1f, 60f);
         makeBox(new Vector3(0f, 0f, 2f), Vector3.one, false);
         makeBox(new Vector3(0f, 0f, -2f), Vector3.one, false, true);
         GameObject rock = new GameObject("Rock");
