@@ -1,18 +1,22 @@
 // The start: does Unity's part (scenes, prefabs, the frame loop, input, the screen) and no more.
-// Skeleton: finished under issue 7.
+// dotnet run --project host [SCENE] [--prefs FILE], then commands one a line on standard input.
 using System;
-using UnityEngine;
 
 public static class Program
 {
     public static int Main(string[] args)
     {
-        string scene = 0 < args.Length ? args[0] : "Loader";
-        Engine.LoadScene(scene);
-        string line;
-        while (null != (line = Console.ReadLine()))
+        string scene = "Loader", prefs = null;
+        for (int i = 0; i < args.Length; i++)
         {
-            if ("quit" == line.Trim()) break;
+            if ("--prefs" == args[i] && i + 1 < args.Length) prefs = args[++i];
+            else scene = args[i];
+        }
+        HostSession session = new HostSession(scene, prefs);
+        string line;
+        while (!session.Ended && null != (line = Console.ReadLine()))
+        {
+            session.Run(line);
         }
         return 0;
     }

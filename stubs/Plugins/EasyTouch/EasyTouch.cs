@@ -1,5 +1,5 @@
 // Stand-in for the EasyTouch plug-in: its static touch events, raised by the host. The picked
-// object is the one whose collider lies under the touch, the highest first.
+// object is the one whose (non-trigger) collider lies under the touch, the highest first.
 using UnityEngine;
 
 namespace HedgehogTeam.EasyTouch
@@ -47,7 +47,8 @@ namespace HedgehogTeam.EasyTouch
             float bestTop = float.NegativeInfinity;
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled) continue;
+                // Trigger zones (detection, influence, tutorial) are not pickable, as on Unity's Ignore Raycast layer.
+                if (!c.enabled || c.isTrigger) continue;
                 Bounds b = c.bounds;
                 if (ground.x < b.min.x || ground.x > b.max.x || ground.z < b.min.z || ground.z > b.max.z) continue;
                 if (b.max.y > bestTop)
