@@ -168,7 +168,7 @@ public class HostSession
         return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", p.x, p.z);
     }
 
-    /// <summary>Prints the screen: scene, camera, UI, teams and pickups.</summary>
+    /// <summary>Prints the screen: scene, camera, UI, teams, barracks, trees and pickups.</summary>
     static void show()
     {
         StringBuilder s = new StringBuilder();
@@ -189,6 +189,11 @@ public class HostSession
         {
             if (i.enabled && null != i.overrideSprite && onScreen(i)) s.Append("image " + i.name + ": " + i.overrideSprite.name + "\n");
         }
+        foreach (Slider b in UObject.FindObjectsOfType<Slider>())
+        {
+            string where = null == b.GetComponentInParent<GameHUD>() ? " at " + at(b.transform.position) : "";
+            s.AppendFormat(CultureInfo.InvariantCulture, "bar {0}{1}: {2:0.##}/{3:0.##}\n", b.name, where, b.value, b.maxValue);
+        }
         List<string> buttons = new List<string>();
         foreach (Button b in UObject.FindObjectsOfType<Button>())
         {
@@ -198,6 +203,10 @@ public class HostSession
         List<AIController> teams = new List<AIController>(UObject.FindObjectsOfType<AIController>());
         teams.Sort((a, b) => a.TeamID.CompareTo(b.TeamID));
         foreach (AIController c in teams) s.Append(team(c) + "\n");
+        foreach (ABarrack b in UObject.FindObjectsOfType<ABarrack>()) s.Append("barrack at " + at(b.transform.position) + "\n");
+        List<string> trees = new List<string>();
+        foreach (AObstacle o in UObject.FindObjectsOfType<AObstacle>()) trees.Add(at(o.transform.position));
+        if (0 < trees.Count) s.Append("trees " + trees.Count + ": " + string.Join(" ", trees) + "\n");
         foreach (DroppedPickup p in UObject.FindObjectsOfType<DroppedPickup>())
         {
             if (!p.HasHidden) s.Append((p is DroppedPickup_Bubble ? "bubble" : "tombstone") + " at " + at(p.transform.position) + "\n");

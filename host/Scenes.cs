@@ -82,7 +82,7 @@ public static class Scenes
             Set(zone, "Tuto_Step", i);
         }
         neutral(12f, 15f, 2, 2, new Vector3(15f, 0f, 15f));
-        world(30f, 10, spawns, new Vector2(6f, 8f));
+        world(30f, 8, spawns, new Vector2(6f, 8f));
     }
 
     static void capture()
@@ -98,7 +98,7 @@ public static class Scenes
             Set(sp, "Influence", Influence(sp.transform, 2f));
             spawns.Add(sp);
         }
-        world(36f, 40, spawns, new Vector2(0f, 0f), new Vector2(6f, -6f), new Vector2(-6f, -6f), new Vector2(0f, 7f));
+        world(36f, 24, spawns, new Vector2(0f, 0f), new Vector2(6f, -6f), new Vector2(-6f, -6f), new Vector2(0f, 7f));
     }
 
     static void freeForAll()
@@ -112,7 +112,7 @@ public static class Scenes
         AStream stream = Add<AStream>("Stream", null, 0f, -5f);
         Set(stream, "theParticleSystem", Add<ParticleSystem>("Particles", stream.transform));
         Set(stream, "Influence", Influence(stream.transform, 2f));
-        world(36f, 40, spawns, new Vector2(0f, 4f), new Vector2(8f, -7f), new Vector2(-8f, -7f));
+        world(36f, 24, spawns, new Vector2(0f, 4f), new Vector2(8f, -7f), new Vector2(-8f, -7f));
     }
 
     static void towerDefence()
@@ -121,7 +121,7 @@ public static class Scenes
         List<SpawnPoint> spawns = new List<SpawnPoint> { spawn<SpawnPoint>(0f, 0f, 1, true) };
         Vector2[] gates = { new Vector2(-15f, 0f), new Vector2(15f, 0f), new Vector2(0f, 15f), new Vector2(0f, -15f) };
         foreach (Vector2 g in gates) spawns.Add(spawn<SpawnPoint>(g.x, g.y, 0));
-        world(36f, 30, spawns, new Vector2(4f, 4f), new Vector2(-4f, -4f));
+        world(36f, 16, spawns, new Vector2(4f, 4f), new Vector2(-4f, -4f));
     }
 
     static T spawn<T>(float x, float z, int team, bool primary = false) where T : SpawnPoint
