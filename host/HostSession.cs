@@ -77,12 +77,12 @@ public class HostSession
                 Engine.Run(num(w[1]));
                 return;
             case "tap":
-                if (!screen(w, 1)) return;
+                if (!onGround(w)) return;
                 Vector2 touch = points(w)[0];
                 game(() => EasyTouch.SimpleTap(touch));
                 break;
             case "drag":
-                if (!screen(w, 1)) return;
+                if (!onGround(w)) return;
                 Vector2[] stroke = points(w);
                 game(() => EasyTouch.DragThrough(stroke));
                 break;
@@ -129,9 +129,10 @@ public class HostSession
         return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    static bool screen(string[] w, int at)
+    /// <summary>A touch needs a camera to look through and at least one point.</summary>
+    static bool onGround(string[] w)
     {
-        if (null != Camera.main && at + 1 < w.Length) return true;
+        if (null != Camera.main && 2 < w.Length) return true;
         System.Console.WriteLine(null == Camera.main ? "no camera" : "? " + string.Join(" ", w));
         return false;
     }

@@ -56,11 +56,11 @@ public static class Scenes
         List<SpawnPoint> spawns = new List<SpawnPoint> { spawn<SpawnPoint>(0f, 0f, 1) };
         string[] hints =
         {
-            "Tap the ground ahead to move your squad there.",
-            "Walk into the barrack to recruit soldiers.",
-            "Drag a shape on the ground to change formation.",
-            "Beat the neutral squad; tap its bubbles to capture soldiers.",
-            "Last step: walk to the flag.",
+            "Tap the ground ahead (0, 5) to move your squad there.",
+            "Walk into the barrack (6, 8) to recruit soldiers.",
+            "Drag a shape on the ground to change formation, then go to (12, 8).",
+            "Beat the neutral squad near (12, 15); tap its bubbles to capture soldiers.",
+            "Last step: walk to the flag at (0, 16).",
         };
         Vector2[] zones = { new Vector2(0f, 5f), new Vector2(6f, 8f), new Vector2(12f, 8f), new Vector2(12f, 13f), new Vector2(0f, 16f) };
         GameObject[] tips = new GameObject[hints.Length];
