@@ -21,10 +21,19 @@ namespace UnityEngine
             return !c.isDestroyed && c.enabled && !c.gameObject.isDestroyed && c.gameObject.activeInHierarchy;
         }
 
+        // A collider's place this step, worked out once.
+        struct Shape
+        {
+            internal Collider collider;
+            internal Bounds bounds;
+            internal Rigidbody body;
+            internal float radius;
+        }
+
         internal static void Step()
         {
-            List<Collider> all = new List<Collider>();
-            List<Collider> triggers = new List<Collider>();
+            List<Shape> all = new List<Shape>();
+            List<int> triggers = new List<int>();
             foreach (GameObject go in Engine.SceneObjects())
             {
                 if (!go.activeInHierarchy) continue;
@@ -32,26 +41,31 @@ namespace UnityEngine
                 {
                     Collider col = c as Collider;
                     if (null == (object)col || !col.enabled) continue;
-                    all.Add(col);
-                    if (col.isTrigger) triggers.Add(col);
+                    Shape shape = new Shape();
+                    shape.collider = col;
+                    shape.bounds = col.bounds;
+                    shape.body = col.attachedRigidbody;
+                    SphereCollider sphere = col as SphereCollider;
+                    shape.radius = null == (object)sphere ? -1f : sphere.worldRadius;
+                    if (col.isTrigger) triggers.Add(all.Count);
+                    all.Add(shape);
                 }
             }
-            for (int i = 0; i < all.Count; i++) all[i].index = i;
 
             HashSet<long> now = new HashSet<long>();
             List<KeyValuePair<Collider, Collider>> entered = new List<KeyValuePair<Collider, Collider>>();
-            foreach (Collider t in triggers)
+            foreach (int ti in triggers)
             {
-                Bounds tb = t.bounds;
-                foreach (Collider o in all)
+                Shape t = all[ti];
+                for (int oi = 0; oi < all.Count; oi++)
                 {
-                    if ((object)o == (object)t || (o.isTrigger && o.index < t.index)) continue;
-                    if ((object)o.gameObject == (object)t.gameObject) continue;
-                    Rigidbody rb = t.attachedRigidbody;
-                    if (null != (object)rb && (object)rb == (object)o.attachedRigidbody) continue;
-                    if (!overlap(t, tb, o)) continue;
-                    Collider a = t.index < o.index ? t : o;
-                    Collider b = t.index < o.index ? o : t;
+                    Shape o = all[oi];
+                    if (oi == ti || (o.collider.isTrigger && oi < ti)) continue;
+                    if ((object)o.collider.gameObject == (object)t.collider.gameObject) continue;
+                    if (null != (object)t.body && (object)t.body == (object)o.body) continue;
+                    if (!overlap(t, o)) continue;
+                    Collider a = ti < oi ? t.collider : o.collider;
+                    Collider b = ti < oi ? o.collider : t.collider;
                     long key = pairKey(a, b);
                     now.Add(key);
                     if (!touching.ContainsKey(key))
@@ -86,16 +100,14 @@ namespace UnityEngine
             return x < y ? (x << 32) | y : (y << 32) | x;
         }
 
-        static bool overlap(Collider a, Bounds ab, Collider b)
+        static bool overlap(Shape a, Shape b)
         {
-            SphereCollider sa = a as SphereCollider;
-            SphereCollider sb = b as SphereCollider;
-            if (null != (object)sa && null != (object)sb)
+            if (0f <= a.radius && 0f <= b.radius)
             {
-                float r = sa.worldRadius + sb.worldRadius;
-                return (sa.bounds.center - sb.bounds.center).sqrMagnitude <= r * r;
+                float r = a.radius + b.radius;
+                return (a.bounds.center - b.bounds.center).sqrMagnitude <= r * r;
             }
-            return ab.Intersects(b.bounds);
+            return a.bounds.Intersects(b.bounds);
         }
     }
 
