@@ -85,7 +85,9 @@ public class TacticalGroup
         int count = 0;
         foreach (TacticalAgent tAgent in TeamAgents)
         {
-            if (unitID == tAgent.Instigator.AvatarID) count++;
+            // The hero shares its unit's ID but is no soldier to trade away.
+            AAgent aAgent = tAgent.Instigator as AAgent;
+            if (unitID == tAgent.Instigator.AvatarID && (null == aAgent || !aAgent.IsHero)) count++;
         }
         return count;
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -130,7 +131,7 @@ public class GestureTests
         hud.BindPlayer(player);
 
         // Two levels gained at once leave two picks.
-        hud.OnNotify_UpgradeLevel(player, 1, 3);
+        player.UpgradeComp.AddLevels(2);
         Engine.Run(0.5f);
         Assert.True(panel.activeSelf);
 
@@ -146,6 +147,96 @@ public class GestureTests
         hud.OnClicked(hud.hudList[1].GO);
         Engine.Run(1.5f);
         Assert.False(panel.activeSelf);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    static string drag(Vector3 from, params float[] xz)
+    {
+        string line = "drag";
+        for (int i = 0; i + 1 < xz.Length; i += 2)
+            line += string.Format(System.Globalization.CultureInfo.InvariantCulture, " {0} {1}", from.x + xz[i], from.z + xz[i + 1]);
+        return line;
+    }
+
+    [Fact]
+    public void ADrawnShapePicksItsFormationAnyOtherStrokeLaysTheSquadAlongIt()
+    {
+        UnityEngine.Random.InitState(1);
+        var session = new HostSession("Map_CP_01");
+        session.Run("wait 1");
+        AIController player = MonoSingleton<GameManager>.Instance.thisPlayer;
+        Vector3 h = player.TeamHero.Location;
+
+        Assert.Contains("Gesture: V (5)", session.Run(drag(h, 0, 1, 0.5f, 0, 1, -1, 1.5f, -2, 2, -1, 2.5f, 0, 3, 1)));
+        Assert.Equal(EFORMATION.V, player.FormationComp.tfCurrent);
+        session.Run("wait 3");
+        // The leader takes the middle of the drawn shape.
+        Assert.True((player.TeamHero.Location - (h + new Vector3(1.5f, 0f, -0.5f))).Size2D() < 0.3f);
+
+        // Five points are too few to draw anything.
+        Assert.DoesNotContain("Gesture", session.Run(drag(h, 0, 0, 1, 0, 2, 0, 3, 0, 4, 0)));
+        Assert.Equal(EFORMATION.V, player.FormationComp.tfCurrent);
+
+        // A straight line matches no shape: the squad stands along it.
+        Assert.Contains("no match", session.Run(drag(h, -3, 2, -2, 2, -1, 2, 0, 2, 1, 2, 2, 2, 3, 2, 4, 2)));
+        Assert.Equal(EFORMATION.GESTURE, player.FormationComp.tfCurrent);
+        session.Run("wait 4");
+        foreach (TacticalAgent agent in player.TeamGroup.TeamAgents)
+        {
+            Vector3 p = agent.Instigator.Location - h;
+            Assert.InRange(p.z, 1.7f, 2.3f);
+            Assert.InRange(p.x, -3.3f, 4.3f);
+        }
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void EnteringABarrackOffersTradesAndAnAffordableCardTradesUnits()
+    {
+        UnityEngine.Random.InitState(3);
+        var session = new HostSession("Map_CP_01");
+        session.Run("tap -6 -6");
+        session.Run("wait 10");
+        string screen = session.Run("show");
+        Assert.Contains("buttons: TradeCard1 TradeCard2 TradeCard3 ", screen);
+        Assert.Contains("image TradeCard3Icon: trade_", screen);
+
+        AIPlayer player = (AIPlayer)MonoSingleton<GameManager>.Instance.thisPlayer;
+        HUDTradeRegions hud = MonoSingleton<GameHUD>.Instance.hudTradeRegions;
+        int card = System.Array.FindIndex(hud.hudList, up => up.Btn.interactable);
+        TTrade_TPropertys trade = Singleton<TTrade_DataTable>.Instance.PropsTable[player.TradeModifier.AllUplvlMap[card]];
+        int given = player.TeamGroup.GetAgentCount(trade.UnitID);
+        int made = player.TeamGroup.GetAgentCount(trade.MakeUnitID);
+
+        session.Run("click TradeCard" + (card + 1));
+        Assert.Equal(made + trade.MakeUnitNums, player.TeamGroup.GetAgentCount(trade.MakeUnitID));
+        // The barrack may recruit a marine in the same frame; the hero, though unit 0, stays.
+        Assert.True(given - trade.UnitNums + 1 >= player.TeamGroup.GetAgentCount(trade.UnitID));
+        Assert.True(player.TeamHero.IsAlive);
+        session.Run("wait 2");
+        Assert.DoesNotContain("TradeCard", session.Run("show"));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void EachLevelGainedOffersResearchAndAPickAppliesIt()
+    {
+        // The cards are dealt as the map loads.
+        UnityEngine.Random.InitState(4);
+        var session = new HostSession("Map_CP_01");
+        session.Run("key 1");
+        session.Run("wait 0.5");
+        string screen = session.Run("show");
+        Assert.Contains("text Level: LV: 2", screen);
+        Assert.Contains("text Troops: 4 / 25", screen);
+        Match troops = Regex.Match(screen, "image (ResearchCard.)Icon: res_troops_10");
+        Assert.True(troops.Success, screen);
+
+        session.Run("click " + troops.Groups[1].Value);
+        session.Run("wait 2");
+        screen = session.Run("show");
+        Assert.Contains("text Troops: 4 / 35", screen);
+        Assert.DoesNotContain("ResearchCard", screen);
         Assert.Equal(0, Engine.LoggedExceptions);
     }
 }
