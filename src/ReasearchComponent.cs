@@ -104,6 +104,7 @@ public class ReasearchComponent : MonoEnhance {
 		case EREASEARCH_UPGRADE.EYE_VIEW:
 			allCachedValue[(int)eRU] += (float)50/100;		// 0.5f
 			// 攝像機鏡頭補正
+			if (!Controller.IsLocalControll) break;		// a robot's research leaves the player's camera
 			float finalTargetOrthographicSize = Camera.main.orthographicSize;
 			TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, finalTargetOrthographicSize + 0.5f);			
 			break;
