@@ -699,7 +699,7 @@ public class AIController : AController {
             TacticalAgent tAgent    =  tacticalTeam.TeamAgents[i];
             AAgent        aAgent    = tAgent.Instigator as AAgent;
 
-            if (null != aAgent && aAgent.IsAlive && aAgent.AvatarID == unitID) {
+            if (null != aAgent && aAgent.IsAlive && !aAgent.IsHero && aAgent.AvatarID == unitID) {
                 needNums--;
                 aAgent.NeedDisappear = true;
                 aAgent.TakeDamage(10000, null, Vector3.zero, Vector3.zero);

@@ -46,8 +46,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 		hudTradeRegions.gameObject.SetActive(isShow);
 		hudResearchRegions.gameObject.SetActive(isShow);
 		if(null != hudFormationRegion){
-			// The formation region is always hidden here, whatever isShow is.
-			hudFormationRegion.gameObject.SetActive(false);
+			hudFormationRegion.gameObject.SetActive(isShow);
 		}
 	}
 	

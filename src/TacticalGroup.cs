@@ -80,12 +80,16 @@ public class TacticalGroup
         return sum / TeamAgents.Count;
     }
 
+    /// <summary>
+    /// The soldiers of that unit ID; the hero, which shares its ID with a soldier, is none of them.
+    /// </summary>
     public int GetAgentCount(int unitID)
     {
         int count = 0;
         foreach (TacticalAgent tAgent in TeamAgents)
         {
-            if (unitID == tAgent.Instigator.AvatarID) count++;
+            AAgent aAgent = tAgent.Instigator as AAgent;
+            if (unitID == tAgent.Instigator.AvatarID && (null == aAgent || !aAgent.IsHero)) count++;
         }
         return count;
     }
