@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -218,5 +219,176 @@ public class SquadTests
         // Passing 0.8 from the rock's centre: clear for a thin body, blocked for a wide one.
         Assert.False(mover.IsPathObstructed(new Vector3(0f, 0f, 0.8f), new Vector3(4f, 0f, 0.8f), 0.2f, false));
         Assert.True(mover.IsPathObstructed(new Vector3(0f, 0f, 0.8f), new Vector3(4f, 0f, 0.8f), 0.4f, false));
+    }
+
+    static void inFormation(AIController team)
+    {
+        for (int i = 0; i < team.TeamAgentCount; i++)
+        {
+            TacticalAgent agent = team.TeamGroup.TeamAgents[i];
+            Vector3 slot = team.FormationComp.tacticalFormation.SlotPosition(i);
+            Assert.True((agent.Instigator.Location - slot).Size2D() < 0.2f, "agent " + i + " at " + agent.Instigator.Location + ", slot " + slot);
+        }
+    }
+
+    [Fact]
+    public void TapOnTheFloorSendsTheSquadThereInFormationAndShowsTheIndicator()
+    {
+        UnityEngine.Random.InitState(8);
+        HostSession session = new HostSession("Map_CP_01");
+        AIPlayer player = MonoSingleton<GameManager>.Instance.thisPlayer;
+        Assert.True(3f < (player.TeamHero.Location - new Vector3(3f, 0f, -7f)).Size2D());
+
+        session.Run("tap 3 -7");
+        Transform indicator = GameObject.Find("Indicator").transform;
+        near(new Vector3(3f, 0.5f, -7f), indicator.position);
+        Assert.Equal(Color.green, indicator.GetComponentInChildren<SpriteRenderer>().color);
+        Assert.True(indicator.GetComponentInChildren<TweenAlpha>().enabled);
+
+        session.Run("wait 5");
+        Assert.Contains("team 1 Player(Clone) lv 1 score 0 troops 4/25 hero 300/300 at (3.0, -7.0)", session.Run("show"));
+        inFormation(player);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void FormationPanelSelectsTheCurrentFormationAndAClickPicksAnother()
+    {
+        UnityEngine.Random.InitState(16);
+        HostSession session = new HostSession("Map_CP_01");
+        AIPlayer player = MonoSingleton<GameManager>.Instance.thisPlayer;
+        string screen = session.Run("show");
+        Assert.Contains("buttons: FmtNORMAL FmtV FmtSQUARE FmtCIRCLE", screen);
+        Assert.Contains("image FmtNORMALSelected: Selected", screen);
+        Assert.DoesNotContain("image FmtVSelected", screen);
+
+        session.Run("click FmtV");
+        screen = session.Run("show");
+        Assert.Contains("image FmtVSelected: Selected", screen);
+        Assert.DoesNotContain("image FmtNORMALSelected", screen);
+        Assert.Equal(EFORMATION.V, player.FormationComp.tfCurrent);
+        // The squad takes the new formation where it stands.
+        session.Run("wait 3");
+        inFormation(player);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void NeutralSquadsPatrolStrikeBackAndComeBackStrongerAndBotsRespawn()
+    {
+        UnityEngine.Random.InitState(5);
+        HostSession session = new HostSession("Map_FA_01");
+        AINeutral neutral = Array.Find(UnityEngine.Object.FindObjectsOfType<AINeutral>(), n => 0f < n.Location.x);
+        Vector3 born = neutral.Location;
+        session.Run("wait 5");
+        near(new Vector3(9f, 0f, 5f), neutral.FormationComp.tacticalFormation.Destination);
+        Assert.True(1f < (neutral.Location - born).Size2D());
+
+        // Hit by a bot, the squad turns on the bot.
+        AIRobot bot = UnityEngine.Object.FindObjectOfType<AIRobot>();
+        neutral.TeamGroup.TeamAgents[0].Instigator.TakeDamage(1, bot.TeamHero.gameObject, Vector3.zero, Vector3.zero);
+        near(bot.Location, neutral.FormationComp.tacticalFormation.Destination);
+
+        neutral.Kill2All();
+        bot.Kill2All();
+        session.Run("wait 0.1");
+        Assert.Contains("team 0 Neutral (down)", session.Run("show"));
+        Assert.True(bot.IsPauseAI);
+        session.Run("wait 6");
+        Assert.False(bot.IsPauseAI);
+        Assert.True(bot.TeamHero.IsAlive);
+
+        // Back where it was born after 10 to 20 s (and the next 5 s respawn tick), its least and most size one unit up.
+        while (neutral.IsPauseAI && Time.time < 31f) Engine.Step();
+        Assert.False(neutral.IsPauseAI);
+        Assert.True(15f < Time.time);
+        Vector3[] sizes = (Vector3[])typeof(AINeutral).GetField("AllMaxMins", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(neutral);
+        Assert.Equal(new Vector2(3f, 6f), new Vector2(sizes[0].x, sizes[0].y));
+        Assert.InRange(neutral.TeamAgentCount, 3, 5);
+        Assert.True((neutral.Location - born).Size2D() < 1f);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void TowerDefenceSendsGrayWavesToTheCentreOneSoldierMoreEachWave()
+    {
+        UnityEngine.Random.InitState(6);
+        HostSession session = new HostSession("Map_TD_01");
+        List<AIRobot> waves = new List<AIRobot>();
+        List<float> times = new List<float>();
+        List<int> sizes = new List<int>();
+        while (Time.time < 26.5f)
+        {
+            Engine.Run(0.1f);
+            foreach (AIRobot wave in UnityEngine.Object.FindObjectsOfType<AIRobot>())
+            {
+                if (waves.Contains(wave)) continue;
+                waves.Add(wave);
+                times.Add(Time.time);
+                sizes.Add(wave.TeamAgentCount);
+                Assert.Equal(0, wave.TeamID);
+                Assert.Equal(Color.gray, wave.TeamColor);
+                Assert.True(12f < wave.Location.magnitude);
+                near(new Vector3(0f, wave.Location.y, 0f), wave.FormationComp.tacticalFormation.Destination);
+            }
+            if (1 == waves.Count && 13.9f < Time.time) Assert.True(waves[0].Location.magnitude < 6f, "wave 1 at " + waves[0].Location);
+        }
+        Assert.Equal(3, waves.Count);
+        Assert.InRange(times[0], 3f, 3.15f);
+        Assert.InRange(times[1] - times[0], 10.85f, 11.15f);
+        Assert.InRange(times[2] - times[1], 11.85f, 12.15f);
+        Assert.Equal(new[] { sizes[0], sizes[0] + 1, sizes[0] + 2 }, sizes);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    static float researched(AIController team)
+    {
+        float sum = 0f;
+        foreach (EREASEARCH_UPGRADE e in Enum.GetValues(typeof(EREASEARCH_UPGRADE)))
+        {
+            if (100 > (int)e) sum += team.ReasearchComp.Value(e);
+        }
+        return sum;
+    }
+
+    [Fact]
+    public void RobotsRecruitAtBarracksAttackFollowPathsResearchAndTradeBySchool()
+    {
+        UnityEngine.Random.InitState(22);
+        HostSession session = new HostSession("Map_FA_01");
+        List<AIRobot> bots = new List<AIRobot>(UnityEngine.Object.FindObjectsOfType<AIRobot>());
+        Assert.Equal(4, bots.Count);
+        int[] schoolUnit = { 1, 2, 1, 2 };
+        for (int i = 0; i < bots.Count; i++) Engine.SetField(bots[i], "aiSchool", (AIRobot.EAI_SCHOOL)(1 + schoolUnit[i]));
+        Vector3[] start = Array.ConvertAll(bots.ToArray(), b => b.Location);
+        int[] troops = Array.ConvertAll(bots.ToArray(), b => b.TeamPopulationCount);
+        float[] walked = new float[bots.Count];
+        bool recruited = false, attacked = false;
+        int done = -1;
+        // Until a bot is done at a barrack: on entering it recruits till the stock runs out, then trades.
+        while (0 > done && Time.time < 45f)
+        {
+            Engine.Step();
+            for (int i = 0; i < bots.Count; i++)
+            {
+                AIRobot b = bots[i];
+                if (b.IsPauseAI) continue;
+                walked[i] = Mathf.Max(walked[i], (b.Location - start[i]).Size2D());
+                recruited |= b.IsBarrackPresent && troops[i] < b.TeamPopulationCount;
+                attacked |= null != b.TargetPtr || b.TeamGroup.TeamAgents.Exists(a => a.HasAttackGoal);
+                if (b.IsRecruitFinish) done = i;
+            }
+        }
+        Assert.True(0 <= done);
+        // Its school's trade turned marines into firebats or machines.
+        Assert.True(0 < bots[done].TeamGroup.GetAgentCount(schoolUnit[done]));
+        Assert.All(walked, d => Assert.True(1.5f < d));
+        Assert.True(recruited);
+        Assert.True(attacked);
+        // Levels gained (bots are levelled on spawn) are spent on research; the player at level 1 has none.
+        float none = researched(MonoSingleton<GameManager>.Instance.thisPlayer);
+        Assert.Contains(bots, b => 1 < b.CurrentLevel);
+        foreach (AIRobot b in bots) Assert.True(1 == b.CurrentLevel || none < researched(b));
+        Assert.Equal(0, Engine.LoggedExceptions);
     }
 }
