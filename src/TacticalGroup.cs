@@ -80,6 +80,9 @@ public class TacticalGroup
         return sum / TeamAgents.Count;
     }
 
+    /// <summary>
+    /// The soldiers of that unit ID; the hero, which shares its ID with a soldier, is none of them.
+    /// </summary>
     public int GetAgentCount(int unitID)
     {
         int count = 0;
