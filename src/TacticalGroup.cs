@@ -88,7 +88,6 @@ public class TacticalGroup
         int count = 0;
         foreach (TacticalAgent tAgent in TeamAgents)
         {
-            // The hero shares its unit's ID but is no soldier to trade away.
             AAgent aAgent = tAgent.Instigator as AAgent;
             if (unitID == tAgent.Instigator.AvatarID && (null == aAgent || !aAgent.IsHero)) count++;
         }
