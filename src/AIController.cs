@@ -699,7 +699,7 @@ public class AIController : AController {
             TacticalAgent tAgent    =  tacticalTeam.TeamAgents[i];
             AAgent        aAgent    = tAgent.Instigator as AAgent;
 
-            if (null != aAgent && aAgent.IsAlive && aAgent.AvatarID == unitID) {
+            if (null != aAgent && aAgent.IsAlive && !aAgent.IsHero && aAgent.AvatarID == unitID) {
                 needNums--;
                 aAgent.NeedDisappear = true;
                 aAgent.TakeDamage(10000, null, Vector3.zero, Vector3.zero);
@@ -722,11 +722,12 @@ public class AIController : AController {
 
             // notify target's control
             AAgent aKiller = thisKiller as AAgent;
-            doAgent_Died(aAgent, aKiller);
-
+            // Before doAgent_Died unpossesses the dead, whose controller gives a hero's level.
             if (null != aKiller && null != aKiller.Controller) {
                 aKiller.Controller.NotifyKilledAgent(aKiller, aAgent);
             }
+
+            doAgent_Died(aAgent, aKiller);
 
             // A normal team loses when its hero dies; a neutral team loses only when every unit is
             // gone.

@@ -3,9 +3,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules of combat, pickups, score and levels, on objects built the way the scenes build them.
-/// Agents are given their TacticalAgent by hand; units that a controller spawns through its
-/// TacticalGroup are not stepped, since they need the squad classes of issue 4.
+/// The rules of combat, pickups, score and levels, on objects built the way the scenes build them,
+/// then the jobs they make work, played through the host.
 /// </summary>
 public class CombatTests
 {
@@ -70,22 +69,14 @@ public class CombatTests
         });
     }
 
-    // A controller as the team prefabs carry it, with research respawned and an empty group.
+    // A team as the scenes make it (the host's controller), respawned with an empty squad.
     static AIController MakeController(int team, Color color)
     {
-        GameObject go = new GameObject("Team" + team);
-        go.SetActive(false);
-        go.AddComponent<ScoreComponent>();
-        go.AddComponent<UpgradeComponent>();
-        go.AddComponent<ReasearchComponent>();
-        AIController ctl = go.AddComponent<AIController>();
-        go.SetActive(true);
+        GameObject prefab = Engine.BuildPrefab(() => Prefabs.Controller("Team" + team, typeof(AIController), false, -1));
+        AIController ctl = ((GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity)).GetComponent<AIController>();
         ctl.TeamID = team;
         ctl.TeamColor = color;
-        ctl.ReasearchComp.Respawn();
-        ctl.ScoreComp.AttachTo(ctl);
-        ctl.UpgradeComp.AttachTo(ctl);
-        Engine.SetField(ctl, "tacticalTeam", new TacticalGroup(team));
+        ctl.Respawn();
         return ctl;
     }
 
@@ -340,13 +331,6 @@ public class CombatTests
         float[] research = new float[100];
         research[(int)EREASEARCH_UPGRADE.TROOPS_UPPER_LIMIT] = 2f;
         Engine.SetField(team.ReasearchComp, "allCachedValue", research);
-        GameObject detect = new GameObject("Detect");
-        detect.SetActive(false);
-        detect.transform.SetParent(team.transform, false);
-        detect.AddComponent<SphereCollider>().isTrigger = true;
-        detect.GetComponent<SphereCollider>().radius = 3f;
-        Engine.SetField(detect.AddComponent<Trigger_DetectTomb>(), "Owner", team);
-        detect.SetActive(true);
 
         Vector3[] places = { Vector3.right, Vector3.forward, Vector3.left, Vector3.back };
         foreach (Vector3 place in places)
@@ -375,9 +359,250 @@ public class CombatTests
         Assert.Equal(new[] { found[3] }, team.AllTS_Other);
         Assert.Equal(2, team.ScoreComp.CurrentScore);
 
+        // The squad is at its troop limit now: a second revive leaves the last stone.
+        Assert.True(team.IsUpperLimit_Troops);
+        Assert.False(team.ReviveSoldier(false, 5));
+        Assert.False(found[3].HasHidden);
+
         // Neutral squads never revive.
         Engine.SetField(team, "isAINeutral", true);
         Assert.False(team.ReviveSoldier(false, 5));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    // The jobs, played through the host on a seeded match: the same seed plays the same match.
+    static HostSession Play(string scene, int seed, string prefs = null)
+    {
+        // The AI names start at a random place drawn on first use: drawn before seeding, it leaves the seed to the match.
+        Singleton<DataTable>.Instance.RandomAIName();
+        Random.InitState(seed);
+        return new HostSession(scene, prefs);
+    }
+
+    static AIPlayer Player
+    {
+        get { return MonoSingleton<GameManager>.Instance.thisPlayer; }
+    }
+
+    static AIController Team(int id)
+    {
+        return MonoSingleton<GameManager>.Instance.thisGMode.AllControllers.Find(c => id == c.TeamID);
+    }
+
+    static string Run(HostSession s, params string[] commands)
+    {
+        string printed = "";
+        foreach (string c in commands) printed += s.Run(c);
+        return printed;
+    }
+
+    /// <summary>Plays on a second at a time until the screen shows what is awaited, for at most the seconds given.</summary>
+    static string Until(HostSession s, int seconds, System.Predicate<string> done)
+    {
+        string screen = s.Run("show");
+        for (int i = 0; i < seconds && !done(screen); i++) screen = Run(s, "wait 1", "show");
+        Assert.True(done(screen), screen);
+        return screen;
+    }
+
+    static List<T> Squad<T>(AIController team) where T : AAgent
+    {
+        List<T> units = new List<T>();
+        foreach (TacticalAgent a in team.TeamGroup.TeamAgents)
+        {
+            if (a.Instigator is T) units.Add((T)a.Instigator);
+        }
+        return units;
+    }
+
+    [Fact]
+    public void CaptureMatchSpawnsOnBasesLevelsBotsScoresBasesBringsBotsBackAndEndsWithTheHero()
+    {
+        HostSession s = Play("Map_CP_01", 1);
+        SpawnPoint[] bases = Object.FindObjectsOfType<SpawnPoint>();
+        Assert.Equal(5, MonoSingleton<GameManager>.Instance.thisGMode.AllControllers.Count);
+        foreach (AIController c in MonoSingleton<GameManager>.Instance.thisGMode.AllControllers)
+        {
+            Assert.Contains(bases, b => b.TeamID == c.TeamID && b.InRange(c.TeamHero.Location));
+            // Beside a level 1 player the hardest bot starts at 6 or 7, the others at 1 or 2.
+            AIRobot bot = c as AIRobot;
+            if (null != bot) Assert.InRange(bot.CurrentLevel, AIRobot.EAI_TYPE.VARY_HARD == bot.AiType ? 6 : 1, AIRobot.EAI_TYPE.VARY_HARD == bot.AiType ? 7 : 2);
+        }
+
+        // The home base, left and lost, is taken again for 100 points.
+        Run(s, "tap 0 -7", "wait 4", "tap 0 -12");
+        Until(s, 5, x => x.Contains("text Score: 100\n"));
+
+        // At level 11 the player beats the easy bot on base (-11, -4), which comes back levelled to the player.
+        AIController bot5 = Team(5);
+        AAgent firstHero = bot5.TeamHero;
+        Run(s, "key 2", "key 2", "tap -10 -4");
+        Until(s, 40, x => null == firstHero && !bot5.IsPauseAI);
+        Assert.Equal(11, Player.CurrentLevel);
+        Assert.InRange(bot5.CurrentLevel, 6, 10);
+
+        Player.TeamHero.TakeDamage(100000, null, Vector3.zero, Vector3.zero);
+        Assert.Contains("text OverTitle: Game Over", Run(s, "wait 1", "show"));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void CombatShootsLeavesTheDeadBehindAndRaisesTheKillersLevel()
+    {
+        HostSession s = Play("Map_CP_01", 1);
+        AAgent enemyHero = Team(5).TeamHero;
+        // Eight marines from the barrack at (-6, -6) meet the squad on base (-11, -4).
+        Run(s, "tap -6 -6", "wait 11", "tap -10 -4");
+        Until(s, 10, x => enemyHero.Health < enemyHero.MaxHealth);
+        Assert.Contains(Squad<AAgent>(Player), a => a.IsFiring && a.TacAgent.AttackTarget is AAgent t && Team(5) == t.Controller);
+
+        string screen = Until(s, 30, x => x.Contains("text Level: LV: 2"));
+        Assert.True(null == enemyHero);
+        Assert.Matches("(bubble|tombstone) at", screen);
+        Assert.Contains("image ResearchCard1Icon", screen);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void TappingABubbleMakesItASoldierAtHalfHealth()
+    {
+        HostSession s = Play("Map_CP_01", 3);
+        s.Run("tap -10 -4");
+        Until(s, 30, x => x.Contains("bubble at"));
+        s.Run("wait 1");
+        DroppedPickup_Bubble bubble = Object.FindObjectOfType<DroppedPickup_Bubble>();
+        int troops = Player.TeamAgentCount;
+        Vector3 at = bubble.transform.position;
+        s.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.z));
+
+        Assert.Equal(troops + 1, Player.TeamAgentCount);
+        AAgent soldier = Squad<AAgent>(Player).FindLast(a => (a.Location - at).Size2D() < 0.1f);
+        Assert.Equal(soldier.MaxHealth / 2, soldier.Health);
+        Assert.True(bubble.HasHidden);
+        Assert.DoesNotContain("bubble at", s.Run("show"));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void BarrackRecruitsWhileHeldRegeneratesItsStockAndStopsWhenLost()
+    {
+        HostSession s = Play("Map_CP_01", 1);
+        string screen = Run(s, "tap -6 -6", "wait 7", "show");
+        Assert.Contains("bar Influence1 at (-6.0, -6.0): 1/1", screen);
+        Assert.Contains("bar Stock at (-6.0, -6.0): 5/5", screen);
+
+        // Recruits come while the hero stays and until the capture bars have drained behind it.
+        Assert.Contains("text Troops: 8 / 25", Run(s, "tap -1 -11", "wait 5", "show"));
+        screen = Run(s, "wait 5", "show");
+        Assert.Contains("text Troops: 8 / 25", screen);
+        Assert.DoesNotContain("bar Stock", screen);
+
+        // Back in, the last of the stock comes; the empty stock then regenerates.
+        screen = Run(s, "tap -6 -6", "wait 9", "show");
+        Assert.Contains("text Troops: 9 / 25", screen);
+        Assert.Contains("bar Stock at (-6.0, -6.0): 0/5", screen);
+        Assert.Contains("bar Stock at (-6.0, -6.0): 1/5", Run(s, "wait 10", "show"));
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void ReviveButtonShowsNearEnemyTombstonesAndRevivesThem()
+    {
+        HostSession s = Play("Map_CP_01", 2);
+        Assert.Contains("BtnRevive(off)", s.Run("show"));
+        s.Run("tap -10 -4");
+        Until(s, 30, x => x.Contains("text ReviveCount: x 1") && !x.Contains("BtnRevive(off)"));
+
+        int troops = Player.TeamAgentCount;
+        string screen = Run(s, "click BtnRevive", "show");
+        Assert.Equal(troops + 1, Player.TeamAgentCount);
+        AAgent revived = Squad<AAgent>(Player).FindLast(a => true);
+        Assert.Equal(revived.MaxHealth * 3 / 10, revived.Health);
+        Assert.Empty(Player.AllTS_Other);
+        Assert.Contains("BtnRevive(off)", screen);
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void GameOverPanelCountsUpReplaysGoesHomeAndKeepsTheBestScore()
+    {
+        string prefs = HostTests.Prefs("MapLastName", "string", "Map_CP_01", "Map_CP_01_BestScore", "int", "50");
+        HostSession s = Play("Map_CP_01", 1, prefs);
+        Run(s, "tap 0 -7", "wait 4", "tap 0 -12");
+        Until(s, 5, x => x.Contains("text Score: 100\n"));
+        // The test's own shortcuts: a score worth a star, then a fatal hit.
+        Player.ScoreComp.AddScore(1000);
+        Player.TeamHero.TakeDamage(100000, null, Vector3.zero, Vector3.zero);
+
+        string screen = Run(s, "wait 0.6", "show");
+        Assert.Contains("text OverTitle: Game Over", screen);
+        Assert.DoesNotContain("text OverScore: 1100", screen);
+        Assert.DoesNotContain("BtnReplay", screen);
+        screen = Run(s, "wait 3", "show");
+        Assert.Contains("text OverScore: 1100", screen);
+        Assert.Contains("text OverKilled: 0", screen);
+        Assert.Contains("image NewRecord", screen);
+        Assert.Contains("image OverStar1", screen);
+        Assert.DoesNotContain("image OverStar2", screen);
+        Assert.Equal(1100, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
+
+        Assert.Contains("text Score: 0", Run(s, "click BtnReplay", "show"));
+        Assert.True(Player.TeamHero.IsAlive);
+
+        Player.TeamHero.TakeDamage(100000, null, Vector3.zero, Vector3.zero);
+        Assert.Contains("[scene MenuScene]", Run(s, "wait 4", "click BtnHome"));
+        Assert.Contains("text BestScore: 1100", s.Run("show"));
+        Assert.Equal(0, Engine.LoggedExceptions);
+        System.IO.File.Delete(prefs);
+    }
+
+    [Fact]
+    public void SpecialUnitsHealCastReviveCloseInAndAim()
+    {
+        HostSession s = Play("Map_CP_01", 2);
+        // The one trade three marines afford: three Firebats.
+        string cards = Run(s, "key 3", "wait 0.1", "show");
+        s.Run("click " + System.Text.RegularExpressions.Regex.Match(cards, "(TradeCard.) ").Groups[1].Value);
+        Assert.Equal(3, Squad<AST_Firebat>(Player).Count);
+        Assert.Empty(Squad<AST_Marine>(Player).FindAll(m => !m.IsHero));
+        // The test's own shortcut for trades that cost more marines: the squad takes the others in.
+        foreach (int unit in new[] { 3, 4, 5, 7 }) Player.AddSoldier(unit);
+
+        // Against the squad on base (-11, -4): the Firebats close in to burn, the tank turns a muzzle
+        // to its target, the Shaman's bloodlust quickens a shooter, the Medic spends power healing and
+        // the God raises the enemy's fallen as marines.
+        bool burnt = false, aimed = false, quickened = false, healed = false, raised = false;
+        s.Run("tap -10 -4");
+        Until(s, 30, x =>
+        {
+            burnt |= Squad<AST_Firebat>(Player).Exists(f => f.IsFiring);
+            aimed |= null != Squad<AST_TankMulti>(Player)[0].CurrWeapon.FireComponent.ActiveMuzzle;
+            quickened |= Squad<ASoldier>(Player).Exists(a => 1f > a.FireIntervalModifier && null != a.GetComponent<BuffComp_Bloodlust>());
+            healed |= Squad<AST_Medic>(Player)[0].Power < 100;
+            raised |= Squad<AST_Marine>(Player).Exists(m => !m.IsHero && m.NeedDisappear);
+            return burnt && aimed && quickened && healed && raised;
+        });
+        Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void StreamHealsTheTeamThatHoldsIt()
+    {
+        HostSession s = Play("Map_FA_01", 1);
+        // The test's own shortcut: the squad comes hurt.
+        foreach (AAgent a in Squad<AAgent>(Player)) a.TakeDamage(81, null, Vector3.zero, Vector3.zero);
+        Assert.Contains("hero 220/300", s.Run("show"));
+
+        // The hero takes the stream at (0, -5) and the whole squad heals.
+        s.Run("tap 0 -5");
+        Until(s, 12, x => Squad<AAgent>(Player).TrueForAll(a => a.Health > a.MaxHealth - 70));
+
+        // Left, it heals no more.
+        Run(s, "tap 0 -12", "wait 5");
+        int health = Player.TeamHero.Health;
+        s.Run("wait 3");
+        Assert.Equal(health, Player.TeamHero.Health);
+        Assert.True(health < 300);
         Assert.Equal(0, Engine.LoggedExceptions);
     }
 }
