@@ -210,7 +210,7 @@ public class HostSession
         if (0 < trees.Count) s.Append("trees " + trees.Count + ": " + string.Join(" ", trees) + "\n");
         foreach (DroppedPickup p in UObject.FindObjectsOfType<DroppedPickup>())
         {
-            if (!p.HasHidden) s.Append((p is DroppedPickup_Bubble ? "bubble" : "tombstone") + " at " + at(p.transform.position) + "\n");
+            if (!p.HasHidden && p.GetComponent<Collider>().enabled) s.Append((p is DroppedPickup_Bubble ? "bubble" : "tombstone") + " at " + at(p.transform.position) + "\n");
         }
         System.Console.Write(s.ToString());
     }

@@ -85,7 +85,9 @@ public class TacticalGroup
         int count = 0;
         foreach (TacticalAgent tAgent in TeamAgents)
         {
-            if (unitID == tAgent.Instigator.AvatarID) count++;
+            // A hero shares its soldiers' ID but is not one of them (trades count and take soldiers).
+            AAgent aAgent = tAgent.Instigator as AAgent;
+            if (unitID == tAgent.Instigator.AvatarID && (null == aAgent || !aAgent.IsHero)) count++;
         }
         return count;
     }

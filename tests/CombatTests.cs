@@ -469,7 +469,6 @@ public class CombatTests
         HostSession s = Play("Map_CP_01", 3);
         s.Run("tap -10 -4");
         Until(s, 30, x => x.Contains("bubble at"));
-        s.Run("wait 1");
         DroppedPickup_Bubble bubble = Object.FindObjectOfType<DroppedPickup_Bubble>();
         int troops = Player.TeamAgentCount;
         Vector3 at = bubble.transform.position;
@@ -565,6 +564,9 @@ public class CombatTests
         s.Run("click " + System.Text.RegularExpressions.Regex.Match(cards, "(TradeCard.) ").Groups[1].Value);
         Assert.Equal(3, Squad<AST_Firebat>(Player).Count);
         Assert.Empty(Squad<AST_Marine>(Player).FindAll(m => !m.IsHero));
+        // The hero, a marine too, is neither traded nor counted for a trade.
+        Assert.True(Player.TeamHero.IsAlive);
+        Assert.False(Player.CanTrade(0, 1, 1));
         // The test's own shortcut for trades that cost more marines: the squad takes the others in.
         foreach (int unit in new[] { 3, 4, 5, 7 }) Player.AddSoldier(unit);
 
