@@ -722,11 +722,12 @@ public class AIController : AController {
 
             // notify target's control
             AAgent aKiller = thisKiller as AAgent;
-            doAgent_Died(aAgent, aKiller);
-
+            // Before doAgent_Died unpossesses the dead, whose controller gives a hero's level.
             if (null != aKiller && null != aKiller.Controller) {
                 aKiller.Controller.NotifyKilledAgent(aKiller, aAgent);
             }
+
+            doAgent_Died(aAgent, aKiller);
 
             // A normal team loses when its hero dies; a neutral team loses only when every unit is
             // gone.
