@@ -140,6 +140,7 @@ public static class Scenes
         go.transform.position = new Vector3(x, 0f, z);
         AINeutral n = go.GetComponent<AINeutral>();
         Set(n, "isAINeutral", true);
+        Set(n, "bShouldCapture", false);
         Set(n, "AllMaxMins", new[] { new Vector3(min, max + 1, 0f) });
         Set(n, "AllFmts", new[] { EFORMATION.NORMAL, EFORMATION.SQUARE });
         List<Vector3> path = new List<Vector3> { go.transform.position };
