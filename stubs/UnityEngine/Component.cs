@@ -23,8 +23,6 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag { get; set; }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
@@ -53,9 +51,5 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return m_Enabled && null != owner && owner.activeInHierarchy; }
-        }
     }
 }

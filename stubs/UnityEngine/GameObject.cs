@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool keepOnLoad;
         internal long serial;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -80,15 +78,6 @@ namespace UnityEngine
                 if (c is T && !c.isDestroyed) return (T)(object)c;
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c) && !c.isDestroyed) return c;
-            }
-            return null;
         }
 
         public T[] GetComponents<T>()

@@ -16,22 +16,10 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (null == routine) return;
-            routine.done = true;
-            coroutines.Remove(routine);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;
             coroutines.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

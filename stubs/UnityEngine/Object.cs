@@ -66,11 +66,6 @@ namespace UnityEngine
             return Cloner.Instantiate(original, position, rotation, parent);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Cloner.Instantiate(original, position, rotation, null);
-        }
-
         public static void Destroy(Object obj)
         {
             Engine.RequestDestroy(obj);

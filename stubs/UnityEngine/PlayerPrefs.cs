@@ -22,7 +22,6 @@ namespace UnityEngine
                 string[] parts = line.Split('\t');
                 if (3 != parts.Length) continue;
                 if ("int" == parts[1]) values[parts[0]] = int.Parse(parts[2], CultureInfo.InvariantCulture);
-                else if ("float" == parts[1]) values[parts[0]] = float.Parse(parts[2], CultureInfo.InvariantCulture);
                 else values[parts[0]] = parts[2];
             }
         }
@@ -33,7 +32,7 @@ namespace UnityEngine
             List<string> lines = new List<string>();
             foreach (KeyValuePair<string, object> pair in values)
             {
-                string type = pair.Value is int ? "int" : (pair.Value is float ? "float" : "string");
+                string type = pair.Value is int ? "int" : "string";
                 lines.Add(pair.Key + "\t" + type + "\t" + string.Format(CultureInfo.InvariantCulture, "{0}", pair.Value));
             }
             File.WriteAllLines(file, lines);
@@ -57,18 +56,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value)
-        {
-            values[key] = value;
-            save();
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object v;
-            return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
         {
             values[key] = value;
             save();

@@ -28,11 +28,6 @@ namespace UnityEngine
             return new Quaternion(a.x * s, a.y * s, a.z * s, (float)Math.Cos(h));
         }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axisVector)
-        {
-            return axis(axisVector.normalized, angle);
-        }
-
         /// <summary>Rotates z degrees about z, then x about x, then y about y, as Unity does.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {

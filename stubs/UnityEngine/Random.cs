@@ -22,11 +22,6 @@ namespace UnityEngine
             return min + (float)rng.NextDouble() * (max - min);
         }
 
-        public static float value
-        {
-            get { return (float)rng.NextDouble(); }
-        }
-
         public static Vector2 insideUnitCircle
         {
             get

@@ -49,11 +49,6 @@ namespace UnityEngine
         {
             m_Positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index)
-        {
-            return m_Positions[index];
-        }
     }
 
     public class Animator : Behaviour
@@ -64,26 +59,16 @@ namespace UnityEngine
         {
             integers[name] = value;
         }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return integers.TryGetValue(name, out value) ? value : 0;
-        }
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 

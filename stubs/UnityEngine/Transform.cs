@@ -105,16 +105,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        /// <summary>Finds a direct child by name.</summary>
-        public Transform Find(string childName)
-        {
-            foreach (Transform child in children)
-            {
-                if (child.name == childName) return child;
-            }
-            return null;
-        }
-
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);

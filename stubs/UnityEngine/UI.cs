@@ -138,11 +138,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            if (null != listeners) listeners.Clear();
-        }
-
         public void Invoke()
         {
             if (null == listeners) return;
