@@ -8,7 +8,7 @@ using PathFinder2D;
 /// </summary>
 public class NavigationManager : MonoSingleton<NavigationManager>
 {
-    public float CellSize = 0.5f;
+    protected const float CELL_SIZE = 0.5f;
 
     protected Grid navGrid;
 
@@ -27,7 +27,7 @@ public class NavigationManager : MonoSingleton<NavigationManager>
     protected Grid buildGrid()
     {
         // A unit keeps half a separation from the obstacles.
-        Grid grid = new Grid(CellSize, TacticalConst.SEPARATION * 0.5f);
+        Grid grid = new Grid(CELL_SIZE, TacticalConst.SEPARATION * 0.5f);
         foreach (Collider col in FindObjectsOfType<Collider>())
         {
             Targetable tar = col.GetComponent<Targetable>();

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal bool activeFlag = true;
         internal bool isPrefab;
         internal bool keepOnLoad;
-        internal long serial;
 
         public GameObject(string name)
         {

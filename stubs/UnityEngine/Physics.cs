@@ -120,7 +120,6 @@ namespace UnityEngine
 
         static long nextId;
         internal readonly long id = ++nextId;
-        internal int index;
 
         public bool enabled
         {
