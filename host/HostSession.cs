@@ -63,6 +63,13 @@ public class HostSession
         return tee.Since(from);
     }
 
+    /// <summary>Closes the game as the player does: the scripts get OnApplicationQuit once.</summary>
+    public void Close()
+    {
+        if (!Engine.QuitRequested) Application.Quit();
+        Ended = true;
+    }
+
     /// <summary>A scene just loaded is shown after its first frame, as Unity draws it.</summary>
     static void settle()
     {
@@ -102,7 +109,7 @@ public class HostSession
                 show();
                 return;
             case "quit":
-                Ended = true;
+                Close();
                 return;
             default:
                 throw new System.FormatException();

@@ -18,6 +18,7 @@ public static class Program
         {
             session.Run(line);
         }
+        session.Close();
         return 0;
     }
 }

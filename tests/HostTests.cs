@@ -18,17 +18,25 @@ public class HostTests
     }
 
     [Fact]
-    public void LoaderOpensTheTutorialFirstThenTheMenu()
+    public void LoaderOpensTheTutorialFirstThenTheMenuWhereEscapeQuits()
     {
         string prefs = Prefs();
         HostSession first = new HostSession("Loader", prefs);
         Assert.Contains("[Umeng] resume", first.Output);
         Assert.Contains("[scene Map_TU_00]", first.Output);
         Assert.Equal("Map_TU_00", PlayerPrefs.GetString("MapLastName"));
+        Assert.Contains("[Umeng] kill process", first.Run("quit"));
 
         HostSession later = new HostSession("Loader", prefs);
         Assert.Contains("[scene MenuScene]", later.Output);
         Assert.DoesNotContain("Map_TU_00", later.Output);
+        string exit = later.Run("key Escape");
+        Assert.Contains("[Umeng] event GameReport Exit\n", exit);
+        Assert.Contains("[TalkingData] event GameReport Exit=1", exit);
+        Assert.Contains("[Unity Analytics] GameReport Exit=1", exit);
+        Assert.True(later.Ended);
+        later.Close();
+        Assert.Single(Regex.Matches(later.Output, @"\[Umeng\] kill process"));
         File.Delete(prefs);
     }
 

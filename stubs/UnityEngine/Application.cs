@@ -1,20 +1,18 @@
-// Stand-in for Unity's Application: the platform is LinuxPlayer; Quit asks the host to end,
+// Stand-in for Unity's Application: it stands in for the Windows desktop player that the scripts
+// check for, so the platform is WindowsPlayer; Quit sends OnApplicationQuit and asks the host to end,
 // OpenURL logs the address.
 namespace UnityEngine
 {
     public enum RuntimePlatform
     {
         WindowsPlayer = 2,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
     }
 
     public static class Application
     {
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.LinuxPlayer; }
+            get { return RuntimePlatform.WindowsPlayer; }
         }
 
         public static void Quit()
