@@ -30,10 +30,7 @@ public class HostTests
         HostSession later = new HostSession("Loader", prefs);
         Assert.Contains("[scene MenuScene]", later.Output);
         Assert.DoesNotContain("Map_TU_00", later.Output);
-        string exit = later.Run("key Escape");
-        Assert.Contains("[Umeng] event GameReport Exit\n", exit);
-        Assert.Contains("[TalkingData] event GameReport Exit=1", exit);
-        Assert.Contains("[Unity Analytics] GameReport Exit=1", exit);
+        reported(later.Run("key Escape"), "GameReport", "Exit");
         Assert.True(later.Ended);
         later.Close();
         Assert.Single(Regex.Matches(later.Output, @"\[Umeng\] kill process"));
