@@ -58,9 +58,8 @@ public class DataTable : Singleton<DataTable>
         using(StreamReader reader = new StreamReader(sr)) 
         {
             string strVal = reader.ReadToEnd(); //进行读取
-            // Lines are split on the running platform's newline string, so the file's line endings
-            // must match it. A trailing newline adds an empty last entry.
-            resultString = strVal.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None); //每一行的文本内容
+            // Lines end in \n or \r\n; empty lines are dropped.
+            resultString = strVal.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //每一行的文本内容
         }
         sAllName = resultString;
     }
@@ -170,10 +169,9 @@ public class DataTable : Singleton<DataTable>
         {
             reader.ReadLine();//Skip first header text.
             string strVal = reader.ReadToEnd();     //进行读取
-            resultString = strVal.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None); //每一行的文本内容
+            resultString = strVal.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //每一行的文本内容
         }
-        // The array is sized by line count, empty lines included. An empty line leaves its slot at
-        // 0 here and at null in the hero table.
+        // The array is sized by the non-empty line count.
         sLevelUpExpers = new int[resultString.Length];
         for (int i= 0; i < resultString.Length; i++)
         {
@@ -199,7 +197,7 @@ public class DataTable : Singleton<DataTable>
         {
             reader.ReadLine();//Skip first header text.
             string strVal = reader.ReadToEnd();     //进行读取
-            resultString = strVal.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None); //每一行的文本内容
+            resultString = strVal.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries); //每一行的文本内容
         }
         sHeroLvlUpExpers = new THeroUpExpr[resultString.Length];
         for (int i= 0; i < resultString.Length; i++)

@@ -32,9 +32,7 @@ public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
             // table has no header and keeps its first line.
             streamReader.ReadLine();
             string content = streamReader.ReadToEnd();
-            // Lines are split on the runtime's Environment.NewLine, so a file saved with different
-            // line endings yields one long line or stray carriage returns.
-            _strLines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            _strLines = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         for (int i = 0; i < _strLines.Length; i++)
@@ -90,7 +88,7 @@ public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
         using (StreamReader streamReader = new StreamReader(memStream))
         {
             string content = streamReader.ReadToEnd();
-            _strLines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            _strLines = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         // The percent list is cleared before refilling, but the props dictionary is not, which is

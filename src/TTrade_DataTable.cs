@@ -31,9 +31,7 @@ public class TTrade_DataTable : Singleton<TTrade_DataTable>
         {
             sr.ReadLine();
             string txtContent = sr.ReadToEnd();
-            // Splitting on Environment.NewLine means files saved with other line endings stay as
-            // one line or keep stray carriage returns.
-            propArr = txtContent.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.None);
+            propArr = txtContent.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         for (int i = 0; i < propArr.Length; i++)
         {
@@ -72,7 +70,7 @@ public class TTrade_DataTable : Singleton<TTrade_DataTable>
         using (var sr = new StreamReader(new MemoryStream(dataAsset.bytes)))
         {
             string txtContent = sr.ReadToEnd();
-            proArr = txtContent.Split(new string[] { System.Environment.NewLine }, System.StringSplitOptions.None);
+            proArr = txtContent.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         RatingsTable.Clear();
         for (int i = 0; i < proArr.Length; i++)

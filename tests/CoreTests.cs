@@ -40,6 +40,9 @@ public class CoreTests
 
         Assert.Equal(table.GetLevelExper(1), table.GetLevelExper(0));
         Assert.Equal(table.GetLevelExper(GlobalConst.MAX_LEVELS), table.GetLevelExper(80));
+        // The tables end with a newline; the top level still reads the last row.
+        Assert.Equal(130, table.GetLevelExper(80));
+        Assert.Equal(130, table.GetHeroUpExper(80));
         Assert.True(table.GetLevelExper(2) > table.GetLevelExper(1));
         Assert.Equal(table.GetHeroGiveExper(GlobalConst.MAX_LEVELS), table.GetHeroGiveExper(80));
         Assert.Equal(table.GetHeroUpExper(1), table.GetHeroUpExper(-3));
@@ -60,6 +63,20 @@ public class CoreTests
         {
             Assert.True(Enum.IsDefined(typeof(EREASEARCH_UPGRADE), row.ID) && row.ID < 100, "research " + row.ID);
             foreach (int next in row.NextUnlocked ?? new int[0]) Assert.Contains(next, research.PropsTable.Keys);
+        }
+        // The same table saved with Windows line endings reads the same.
+        string tree = Path.Combine(AppContext.BaseDirectory, "Resources/TextAssets/ReasearchTree_Tbl.txt");
+        string lf = File.ReadAllText(tree);
+        File.WriteAllText(tree, lf.Replace("\n", "\r\n"));
+        try
+        {
+            TReasearch_DataTable crlf = new TReasearch_DataTable();
+            crlf.LoadAllTable();
+            Assert.Equal(research.PropsTable.Values.Select(r => r.Name), crlf.PropsTable.Values.Select(r => r.Name));
+        }
+        finally
+        {
+            File.WriteAllText(tree, lf);
         }
 
         TTrade_DataTable trade = Singleton<TTrade_DataTable>.Instance;
