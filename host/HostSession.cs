@@ -123,6 +123,7 @@ public class HostSession
     {
         try
         {
+            Engine.CallStarts();
             handlers();
         }
         catch (System.Exception e)

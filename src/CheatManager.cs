@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class CheatManager : MonoSingleton<CheatManager>
 {
-    public void FixedUpdate()
+    public void Update()
     {
         // The else-if chain acts on at most one key per call, checked in order from 1 to 4.
         if (Input.GetKeyDown(KeyCode.Alpha1))

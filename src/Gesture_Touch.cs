@@ -137,11 +137,11 @@ public class Gesture_Touch : MonoBehaviour
         AIController Player = MonoSingleton<GameManager>.Instance.thisPlayer;
         if (!Player.IsPauseAI)
         {
-            // A tap on anything but the floor is treated as a possible pickup bubble. A tap on the
-            // floor moves the squad.
+            // A tap on anything but the floor is treated as a possible pickup bubble; one that hits
+            // nothing does nothing. A tap on the floor moves the squad.
             if (FloorObject != gesture.pickedObject)
             {
-                DroppedPickup_Bubble dropP = gesture.pickedObject.GetComponent<DroppedPickup_Bubble>();
+                DroppedPickup_Bubble dropP = null != gesture.pickedObject ? gesture.pickedObject.GetComponent<DroppedPickup_Bubble>() : null;
                 if (null != dropP && !dropP.HasHidden)
                     MonoSingleton<GameManager>.Instance.thisPlayer.CaptureSoldier(dropP);
             } else {

@@ -124,12 +124,12 @@ public class HUDScoreBoard : MonoBehaviour
 
     protected void doUpdateSelfRanking()
     {
-        // The self row is only written when a local player is in the list. Otherwise it keeps its
-        // previous text.
+        // The self row is only written when a local player with a hero and its info component is
+        // in the list. Otherwise it keeps its previous text.
         for (int Idx = 0, IdxZ = allObjects.Count; Idx < IdxZ; ++Idx)
         {
             AIController aiCtrl = allObjects[Idx];
-            if(aiCtrl.IsLocalControll)
+            if(aiCtrl.IsLocalControll && null != aiCtrl.TeamHero && null != aiCtrl.TeamHero.GetComponent<TeamInfoComponent>())
             {
                 TeamInfoComponent infoComp = aiCtrl.TeamHero.GetComponent<TeamInfoComponent>();
                 rankSelf.text = "#" + (Idx + 1);

@@ -18,14 +18,11 @@ public class HUDScoreRegion : MonoBehaviour
         // Fills the text immediately instead of waiting for the first score change.
         OnNotify_ScoreChanged(currPlayer, currScoreComp.CurrentScore, currScoreComp.BestScore);
     }
-    /// <summary>
-    /// The handler stays subscribed. The null currPlayer check keeps it from writing after
-    /// unbinding.
-    /// </summary>
     public void UnbindPlayer()
     {
         if (null != currPlayer)
         {
+            currScoreComp.OnNotify_ScoreChanged -= OnNotify_ScoreChanged;
             currPlayer = null;
             currScoreComp = null;
         }

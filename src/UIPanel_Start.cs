@@ -53,7 +53,7 @@ public class UIPanel_Start : MonoBehaviour
         Time.timeScale = 1;
     }
 
-    public void FixedUpdate()
+    public void Update()
     {
         // Escape quits only in Windows standalone builds, after the exit report is sent.
         if( RuntimePlatform.WindowsPlayer == Application.platform)

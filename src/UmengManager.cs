@@ -3,10 +3,6 @@ using Umeng;
 
 public class UmengManager : MonoBehaviour
 {
-    /// <summary>
-    /// Starts true so the first pause callback reports a pause; each callback then flips it,
-    /// alternating pause and resume.
-    /// </summary>
     private bool isPause = true;
 
 	// Use this for initialization
@@ -16,13 +12,13 @@ public class UmengManager : MonoBehaviour
         DontDestroyOnLoad(transform.gameObject);
         Analytics.onResume(Analytics.AppKey, Analytics.ChannelId);
 	}
-        void OnApplicationPause()
+        void OnApplicationPause(bool pauseStatus)
     {
+        isPause = pauseStatus;
         if (isPause)
             Analytics.onPause();
         else
             Analytics.onResume(Analytics.AppKey,Analytics.ChannelId);
-        isPause = !isPause;
     }
     void OnApplicationQuit()
     {

@@ -545,8 +545,12 @@ public class CombatTests
         Assert.DoesNotContain("image OverStar2", screen);
         Assert.Equal(1100, PlayerPrefs.GetInt("Map_CP_01_BestScore"));
 
+        AIPlayer lost = Player;
         Assert.Contains("text Score: 0", Run(s, "click BtnReplay", "show"));
         Assert.True(Player.TeamHero.IsAlive);
+        // The score HUD follows the new player only.
+        lost.ScoreComp.SetCurrentScore(500, false);
+        Assert.Contains("text Score: 0", s.Run("show"));
 
         Player.TeamHero.TakeDamage(100000, null, Vector3.zero, Vector3.zero);
         Assert.Contains("[scene MenuScene]", Run(s, "wait 4", "click BtnHome"));

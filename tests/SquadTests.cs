@@ -248,6 +248,11 @@ public class SquadTests
         session.Run("wait 5");
         Assert.Contains("team 1 Player(Clone) lv 1 score 0 troops 4/25 hero 300/300 at (3.0, -7.0)", session.Run("show"));
         inFormation(player);
+
+        // A tap off the map hits nothing and leaves the squad where it is.
+        session.Run("tap 500 500");
+        session.Run("wait 1");
+        Assert.Contains("hero 300/300 at (3.0, -7.0)", session.Run("show"));
         Assert.Equal(0, Engine.LoggedExceptions);
     }
 
