@@ -350,11 +350,11 @@ public partial class AAgent
     /// </summary>
     protected virtual void doTakeAimAndShoot()
     {
-        ATargetable tN = tacticalAgent.AttackTarget;
+        ATargetable tN = null != tacticalAgent ? tacticalAgent.AttackTarget : null;
 
-        // HasAttackGoal is tested before tN is used, so tN is only dereferenced when a goal
-        // exists.
-        if (tacticalAgent.HasAttackGoal && tN.IsAlive)
+        // An agent with no tactical agent has no goal. HasAttackGoal is tested before tN is used,
+        // so tN is only dereferenced when a goal exists.
+        if (null != tacticalAgent && tacticalAgent.HasAttackGoal && tN.IsAlive)
         {
             float dist = 1f;
 

@@ -242,7 +242,7 @@ public class ACharacter : ATargetable
             {
                 FoundWeapon = AllEquipWeapon[0];
             }
-            SwitchWeapon(FoundWeapon, true);
+            SwitchWeapon(FoundWeapon, isImmediately);
             if (isImmediately)
             {
                 changeWeapon();
@@ -336,6 +336,9 @@ public class ACharacter : ATargetable
             }
 
             AllEquipWeapon.Remove(thisWeapon);
+            // The only weapon leaves nothing to switch to.
+            if (thisWeapon == CurrWeapon) CurrWeapon = null;
+            if (thisWeapon == PendingWeapon) PendingWeapon = null;
 
             if (null != OnNotify_RemoveWeapon)
             {

@@ -667,9 +667,8 @@ public class AIController : AController {
 
     #region AController Messages
     /// <summary>
-    /// This loop depends on each lethal hit removing the agent from TeamAgents through
-    /// NotifyAgentDied. An entry that is dead or not an AAgent stays at index 0 and is never
-    /// removed.
+    /// A lethal hit removes the agent from TeamAgents through NotifyAgentDied; an entry that is
+    /// dead, not an AAgent or survives the hit is taken out here.
     /// </summary>
     protected void doAgent_KillAll(GameObject thisKiller) {
 
@@ -681,6 +680,7 @@ public class AIController : AController {
             if (null != aAgent && aAgent.IsAlive) {
                 aAgent.TakeDamage(10000, thisKiller, Vector3.zero, Vector3.zero);
             }
+            tacticalTeam.TeamAgents.Remove(tAgent);
         }
     }
 
@@ -694,7 +694,7 @@ public class AIController : AController {
         int i = 0;
         // i is not advanced after a kill, because the killed agent leaves the list and the next
         // one moves into slot i.
-        while (i < tacticalTeam.TeamAgents.Count) {
+        while (0 < needNums && i < tacticalTeam.TeamAgents.Count) {
 
             TacticalAgent tAgent    =  tacticalTeam.TeamAgents[i];
             AAgent        aAgent    = tAgent.Instigator as AAgent;

@@ -161,9 +161,8 @@ public class GameMode_Capture : GameMode {
                 SpawnPoint sp = AllSpawnPoss[0];
                 AllSpawnPoss.RemoveAt(0);
                 AllSpawnPoss.Add(sp);
-                // Bots skip the player's point. With one spawn point that is the player's, a bot
-                // spins here forever.
-                if (!isLocalCtl && sp == playerSpawnPos)
+                // Bots skip the player's point, unless it is the only one.
+                if (!isLocalCtl && sp == playerSpawnPos && 1 < chkN)
                     continue;
 
                 if (isLocalCtl)

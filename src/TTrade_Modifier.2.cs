@@ -40,10 +40,10 @@ public class TTrade_Modifier
             AllPercents.AddRange(Singleton<TTrade_DataTable>.Instance.RatingsTable[ratIndex].Percents);
         }
         // Needs more than three entries; each pick removes every copy of the chosen value so the
-        // three results differ.
+        // results differ, and slots past the last distinct value keep their earlier pick.
         if (3 < AllPercents.Count)
         {
-            for (var i = 0; i < 3; ++i)
+            for (var i = 0; i < 3 && 0 < AllPercents.Count; ++i)
             {
                 MathUtility.RandomShuffle(ref AllPercents);
                 var ratVal = AllPercents[0];

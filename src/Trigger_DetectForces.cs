@@ -85,12 +85,12 @@ public class Trigger_DetectForces : MonoEnhance
 		{
 			int tmID = agent.TeamID;
 			int fCount = 0;
-			// Only the first hero of a team registers, subscribes to death and joins EnterHeros;
-			// later heroes of an already present team are ignored.
-			if( !InfoForces.TryGetValue(tmID, out fCount) )
+			// Each hero registers once, subscribes to death and joins EnterHeros; the count keeps
+			// its team present until the last of them leaves.
+			if( !EnterHeros.Contains(agent) )
 			{
-				InfoForces.Add(tmID, fCount);	// 注册人数
-				InfoForces[tmID] = InfoForces[tmID] + 1;
+				InfoForces.TryGetValue(tmID, out fCount);
+				InfoForces[tmID] = fCount + 1;	// 注册人数
 				
 				// 监听死亡
 				ATargetable.ENotify_TargetEvent onDied = onNotifyAgentDied;
@@ -111,12 +111,10 @@ public class Trigger_DetectForces : MonoEnhance
 		{
 			int tmID = agent.TeamID;
 			int fCount = 0;
-			if( InfoForces.TryGetValue(tmID, out fCount) )
+			if( EnterHeros.Contains(agent) && InfoForces.TryGetValue(tmID, out fCount) )
 			{
-				// The key is removed outright after decrementing, so one hero leaving clears its
-				// whole team from the zone.
 				InfoForces[tmID] = InfoForces[tmID] - 1;
-				InfoForces.Remove(tmID);
+				if( 0 >= InfoForces[tmID] ) InfoForces.Remove(tmID);
 				
 				// 注销监听
 				agent.OnNotify_TargetDied -= onNotifyAgentDied;

@@ -47,6 +47,7 @@ public class Trigger_DetectRadar : MonoBehaviour
 	{
 		AAgent aTarget = thisTarget as AAgent;
 		if(null != aTarget){
+			aTarget.OnNotify_TargetDied -=onNotifyAgentDied;
 			doExitAgent(aTarget);
 		}
 	}

@@ -36,6 +36,7 @@ public class Trigger_DetectTargetable : MonoBehaviour
 	protected void onNotifyAgentDied(ATargetable thisTarget, ATargetable thisKiller)
 	{
 		if(null != thisTarget){
+			thisTarget.OnNotify_TargetDied -=onNotifyAgentDied;
 			Owner.TeamGroup.RemoveTarget(thisTarget);
 		}
 	}

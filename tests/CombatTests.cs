@@ -143,15 +143,21 @@ public class CombatTests
         AST_Marine hero = Spawn<AST_Marine>(SoldierPrefab<AST_Marine>("Hero"), Vector3.zero, team, null);
         hero.IsHero = true;
         AST_Firebat firebat = Spawn<AST_Firebat>(SoldierPrefab<AST_Firebat>("Firebat"), Vector3.zero, team, null);
+        AST_Machine machine = Spawn<AST_Machine>(SoldierPrefab<AST_Machine>("Machine"), Vector3.zero, team, null);
         ReasearchComponent research = team.ReasearchComp;
 
         research.ModifyReasearch(EREASEARCH_UPGRADE.MARINE_HP);
-        Assert.Equal(new[] { 110, 100, 100 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+        Assert.Equal(new[] { 110, 100, 100, 100 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth, machine.MaxHealth });
         research.ModifyReasearch(EREASEARCH_UPGRADE.MARINE_HERO_HP);
         research.ModifyReasearch(EREASEARCH_UPGRADE.FIREBAT_HP);
-        Assert.Equal(new[] { 110, 150, 110 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+        research.ModifyReasearch(EREASEARCH_UPGRADE.MACHINE_HP);
+        Assert.Equal(new[] { 110, 150, 110, 100 + research.MachineUpHP }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth, machine.MaxHealth });
         research.ModifyReasearch(EREASEARCH_UPGRADE.SOLDIER_HPUP);
-        Assert.Equal(new[] { 120, 160, 120 }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth });
+        Assert.Equal(new[] { 120, 160, 120, 110 + research.MachineUpHP }, new[] { marine.MaxHealth, hero.MaxHealth, firebat.MaxHealth, machine.MaxHealth });
+
+        // Units possessed without a tactical agent have no goal and play on.
+        Engine.Run(0.1f);
+        Assert.Equal(0, Engine.LoggedExceptions);
 
         // The God's second level raises the God's revive amount, not the Medic's.
         research.ModifyReasearch(EREASEARCH_UPGRADE.GOD_LV1);
@@ -589,6 +595,31 @@ public class CombatTests
             return burnt && aimed && quickened && healed && raised;
         });
         Assert.Equal(0, Engine.LoggedExceptions);
+    }
+
+    [Fact]
+    public void AZoneStaysHeldWhileAHeroOfItsTeamIsInside()
+    {
+        Engine.Reset();
+        AIController team = MakeController(1, Color.green);
+        Trigger_DetectForces zone = Make.Influence(new GameObject("Base").transform, 2f);
+        int taken = 0, lost = 0;
+        zone.OnNotify_ByOccupied += c => taken++;
+        zone.OnNotify_LostOccupied += () => lost++;
+        GameObject heroPrefab = SoldierPrefab<AST_Marine>("Hero");
+        AST_Marine first = Spawn<AST_Marine>(heroPrefab, Vector3.zero, team, new TacticalAgent());
+        AST_Marine second = Spawn<AST_Marine>(heroPrefab, new Vector3(0.5f, 0f, 0f), team, new TacticalAgent());
+        first.IsHero = second.IsHero = true;
+        Engine.Run(3f);
+        Assert.Equal(1, taken);
+
+        second.Location = new Vector3(9f, 0f, 0f);
+        Engine.Run(3f);
+        Assert.Equal(0, lost);
+        first.Location = new Vector3(-9f, 0f, 0f);
+        Engine.Run(3f);
+        Assert.Equal(1, lost);
+        Assert.Empty(zone.EnterHeros);
     }
 
     [Fact]

@@ -147,5 +147,20 @@ public class CoreTests
             seen.UnionWith(modifier.AllUplvlMap);
         }
         Assert.Superset(new HashSet<int>(last.Percents), seen);
+
+        // A base row with two distinct percents fills two slots and the third keeps its pick.
+        List<int> basePool = trade.RatingsTable[0].Percents;
+        trade.RatingsTable[0].Percents = new List<int> { basePool[0], basePool[0], basePool[1], basePool[1] };
+        try
+        {
+            int kept = modifier.AllUplvlMap[2];
+            modifier.ApplyShuffle(-1);
+            Assert.Equal(new HashSet<int> { basePool[0], basePool[1] }, new HashSet<int>(modifier.AllUplvlMap.Take(2)));
+            Assert.Equal(kept, modifier.AllUplvlMap[2]);
+        }
+        finally
+        {
+            trade.RatingsTable[0].Percents = basePool;
+        }
     }
 }
