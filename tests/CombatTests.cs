@@ -4,7 +4,7 @@ using Xunit;
 
 /// <summary>
 /// The rules of combat, pickups, score and levels, on objects built the way the scenes build them,
-/// then the jobs they make work, played through the host.
+/// then whole matches, played through the host.
 /// </summary>
 public class CombatTests
 {
@@ -376,7 +376,7 @@ public class CombatTests
         Assert.Equal(0, Engine.LoggedExceptions);
     }
 
-    // The jobs, played through the host on a seeded match: the same seed plays the same match.
+    // A match played through the host: the same seed plays the same match.
     static HostSession Play(string scene, int seed, string prefs = null)
     {
         // The AI names start at a random place drawn on first use: drawn before seeding, it leaves the seed to the match.

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs the host's scenes make work, driven with the commands a user types.</summary>
+/// <summary>What the host's scenes let a user do, driven with the commands a user types.</summary>
 public class HostTests
 {
     /// <summary>A prefs file holding "key type value" triples, as the host's --prefs reads it.</summary>
