@@ -300,11 +300,11 @@ public partial class AAgent
 
         if (tacticalAgent.HasAttackGoal)
         {
-            ATargetable tN = tacticalAgent.AttackTarget;
+            ATargetable target = tacticalAgent.AttackTarget;
 
             // A target is dropped once dead or outside the full weapon range (offDist 1 means the
             // unscaled FireRange).
-            if (null == tN || !tN.IsAlive || !CheckWeaponAimTarget(tN, 1f, false))
+            if (null == target || !target.IsAlive || !CheckWeaponAimTarget(target, 1f, false))
             {
                 doClearAttackGoal();
             }
@@ -350,17 +350,17 @@ public partial class AAgent
     /// </summary>
     protected virtual void doTakeAimAndShoot()
     {
-        ATargetable tN = null != tacticalAgent ? tacticalAgent.AttackTarget : null;
+        ATargetable target = null != tacticalAgent ? tacticalAgent.AttackTarget : null;
 
-        // An agent with no tactical agent has no goal. HasAttackGoal is tested before tN is used,
-        // so tN is only dereferenced when a goal exists.
-        if (null != tacticalAgent && tacticalAgent.HasAttackGoal && tN.IsAlive)
+        // An agent with no tactical agent has no goal. HasAttackGoal is tested before target is used,
+        // so target is only dereferenced when a goal exists.
+        if (null != tacticalAgent && tacticalAgent.HasAttackGoal && target.IsAlive)
         {
             float dist = 1f;
 
-            if (CheckWeaponAimTarget(tN, dist, false))
+            if (CheckWeaponAimTarget(target, dist, false))
             {
-                doAimShoot(tN);
+                doAimShoot(target);
             }
         }
         else
@@ -407,8 +407,8 @@ public partial class AAgent
         bool isCanShoot = false;
         if (null != CurrWeapon)
         {
-            float useBatt = CurrWeapon.FireRange * offDist;
-            if (Dist.Size2D() < useBatt &&
+            float aimRange = CurrWeapon.FireRange * offDist;
+            if (Dist.Size2D() < aimRange &&
                 this != Other && null != Other && Other.IsAlive)
             {
                 isCanShoot = true;

@@ -324,10 +324,10 @@ public class ABarrack : Targetable
     {
         // Units already spawned pick the spawn point, wrapping round: max 5, current 5 gives point
         // 0, current 4 gives point 1.
-        int pos = MaxRecruitCount - CurrRecruitCount;
-        pos %= RecruitAllTrans.Count;
+        int spawnIndex = MaxRecruitCount - CurrRecruitCount;
+        spawnIndex %= RecruitAllTrans.Count;
 
-        Vector3 spawnPos = RecruitAllTrans[pos].position;
+        Vector3 spawnPos = RecruitAllTrans[spawnIndex].position;
 
         Controller.RecruitSoldier(spawnPos, RecruitID);
 

@@ -172,7 +172,7 @@ public class ACharacter : ATargetable
     public Weapon FindWeaponType(string WeaponClass)
     {
         // Class names are compared ignoring case.
-        for (int i = AllEquipWeapon.Count, index = 0; index < i; index++)
+        for (int count = AllEquipWeapon.Count, index = 0; index < count; index++)
         {
             if (0 == string.Compare(AllEquipWeapon[index].WeaponClass, WeaponClass, true))
             {
@@ -226,14 +226,14 @@ public class ACharacter : ATargetable
             //and set our currWeapon to that.
             Weapon FoundWeapon = null;
             bool bPassedCurrent = false;
-            foreach (Weapon Weapon in AllEquipWeapon)
+            foreach (Weapon weapon in AllEquipWeapon)
             {
                 if (bPassedCurrent || (null == StartWeapon))
                 {
-                    FoundWeapon = Weapon;
+                    FoundWeapon = weapon;
                     break;
                 }
-                if (Weapon == StartWeapon)
+                if (weapon == StartWeapon)
                 {
                     bPassedCurrent = true;
                 }

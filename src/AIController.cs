@@ -343,32 +343,32 @@ public class AIController : AController {
 
         if (null == tacticalTeam) return 0;
 
-        Dictionary<int, int> cntPerID = new Dictionary<int, int>();
+        Dictionary<int, int> cntPerRating = new Dictionary<int, int>();
         for (int n = tacticalTeam.TeamAgents.Count, i=0; i<n; i++) {
 
             TacticalAgent tAgent = tacticalTeam.TeamAgents[i];
             int agentRating = tAgent.TeamRating;
 
             int outCnt;
-            if (!cntPerID.TryGetValue(agentRating, out outCnt)) {
+            if (!cntPerRating.TryGetValue(agentRating, out outCnt)) {
                 outCnt = 0;
-                cntPerID.Add(agentRating, outCnt);
+                cntPerRating.Add(agentRating, outCnt);
             }
-            cntPerID[agentRating] ++;
+            cntPerRating[agentRating] ++;
         }
 
-        int outMaxID = int.MinValue;
+        int outMaxRating = int.MinValue;
         int outMaxCnt = int.MinValue;
-        foreach (KeyValuePair<int, int> kvp in cntPerID) {
+        foreach (KeyValuePair<int, int> kvp in cntPerRating) {
 
             if (outMaxCnt < kvp.Value) {
                 outMaxCnt = kvp.Value;
-                outMaxID = kvp.Key;
+                outMaxRating = kvp.Key;
             }
         }
 
         if (outMaxCnt != int.MinValue) {
-            return outMaxID;
+            return outMaxRating;
         }
         return 0;
     }
@@ -799,8 +799,8 @@ public class AIController : AController {
     }
     #endregion
 
-    public void DoResearch(int ID) {
-        EREASEARCH_UPGRADE id = (EREASEARCH_UPGRADE)ID;
+    public void DoResearch(int researchID) {
+        EREASEARCH_UPGRADE id = (EREASEARCH_UPGRADE)researchID;
         ReasearchComp.ModifyReasearch(id);
     }
 

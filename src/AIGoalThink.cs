@@ -37,13 +37,13 @@ public abstract class AIGoalThink : AIGoalComposite
         double BestRating = 0;
 
         // 评估
-        foreach (AIEvaluator Gae in EvalList)
+        foreach (AIEvaluator evaluator in EvalList)
         {
-            double aRate = Gae.CalculateRating(Instigator);
+            double aRate = evaluator.CalculateRating(Instigator);
             if (aRate >= BestRating)
             {
                 BestRating = aRate;
-                BestEveluator = Gae;
+                BestEveluator = evaluator;
             }
         }
         if (BestEveluator != null)

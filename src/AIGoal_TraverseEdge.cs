@@ -33,8 +33,8 @@ public class AIGoal_TraverseEdge : AIGoalBase
 		timeToReachPos = (toTarget.Size2D()) / (aSelf.TeamHero.MovementComponent.ModifiedMaxSpeed);
 		// Final edge gets 1.618x slack; other edges get 1.1 to 1.6x in 0.1 steps, since the int
 		// Random.Range excludes 6.
-		float d = (bLastEdgeInPath)? 1.618f : (1.1f + 0.1f*Random.Range(0, 6));
-		timeToReachPos *= d;
+		float slack = (bLastEdgeInPath)? 1.618f : (1.1f + 0.1f*Random.Range(0, 6));
+		timeToReachPos *= slack;
 	}
 
 	//------------------------------------------------------------------------
@@ -53,8 +53,8 @@ public class AIGoal_TraverseEdge : AIGoalBase
 			if(bLastEdgeInPath)
 			{
 				// Squared distance, so 0.1 here means about 0.32 units.
-				float dis = (Instigator.Location - destPos).SizeSquared2D();
-				if(dis <= (0.1f))
+				float distSq = (Instigator.Location - destPos).SizeSquared2D();
+				if(distSq <= (0.1f))
 					eStatus = E_STATE.Completed;
 			}
 		}
