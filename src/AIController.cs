@@ -86,7 +86,7 @@ public class AIController : AController {
 
         UpgradeComp.AttachTo(this);
         UpgradeComp.Respawn();
-        UpgradeComp.MaxLevel = 25;
+        UpgradeComp.MaxLevel = GlobalConst.MAX_LEVELS;
 
         FormationComp.AttachTo(this);
         FormationComp.Respawn();
@@ -786,7 +786,7 @@ public class AIController : AController {
 
         // A new formation is granted each time the level crosses a multiple of 5 (for example 4 to
         // 5), up to level 25.
-        if (IsLocalControll && 25 >= CurrentLevel && oldValue/ 5 < newValue/5) {
+        if (IsLocalControll && GlobalConst.MAX_LEVELS >= CurrentLevel && oldValue/ 5 < newValue/5) {
             DoResearch((int)EREASEARCH_UPGRADE.AddFormation);
         }
 

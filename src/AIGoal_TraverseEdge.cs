@@ -14,7 +14,7 @@ public class AIGoal_TraverseEdge : AIGoalBase
 	protected Vector3 destPos = Vector3.zero;
 	
 	//------------------------------------------------------------------------
-	public AIGoal_TraverseEdge(AController aCtl, Vector3 tarPos, bool LastEdge): base(aCtl, 3)
+	public AIGoal_TraverseEdge(AController aCtl, Vector3 tarPos, bool LastEdge): base(aCtl, (int)E_GOALTYPE.TRAVERSE_EDGE)
 	{
 		destPos = tarPos;
 		aSelf = aCtl as AIRobot;
