@@ -126,7 +126,7 @@ public partial class AAgent
             CanCaptive = false;
             // Agents that are not creatures are flagged to disappear on every respawn; creatures
             // never are.
-            NeedDisappear = IsCreatures ? false : true;
+            NeedDisappear = !IsCreatures;
 
             // The list is reused across respawns so references held elsewhere stay valid; it is
             // only created on first respawn.
@@ -205,11 +205,7 @@ public partial class AAgent
             int FactoryID = MonoSingleton<FactoryWeapons>.Instance.GetWeaponID(WeaponDefault);
             if (FactoryID != -1)
             {
-                Weapon CdtSummoned = MonoSingleton<FactoryWeapons>.Instance.GiveOrSpawnWeapon(this, FactoryID);
-
-                if (null != CdtSummoned)
-                {
-                }
+                MonoSingleton<FactoryWeapons>.Instance.GiveOrSpawnWeapon(this, FactoryID);
             }
         }
     }
@@ -356,9 +352,7 @@ public partial class AAgent
         // so target is only dereferenced when a goal exists.
         if (null != tacticalAgent && tacticalAgent.HasAttackGoal && target.IsAlive)
         {
-            float dist = 1f;
-
-            if (CheckWeaponAimTarget(target, dist, false))
+            if (CheckWeaponAimTarget(target, 1f, false))
             {
                 doAimShoot(target);
             }

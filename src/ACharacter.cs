@@ -404,8 +404,7 @@ public class ACharacter : ATargetable
     }
     public void AdjustWeaponAiming(Vector3 AimingPos)
     {
-        var tWeapon = CurrWeapon;
-        if (null == tWeapon)
+        if (null == CurrWeapon)
         {
             return;
         }

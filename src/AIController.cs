@@ -409,7 +409,7 @@ public class AIController : AController {
                 
                 Vector3 offset = Vector3.left*i*0.6f;
                 int unitID = initializeUnits[i];
-                AAgent spawnedObj = spawnAgent(unitID, teamPos + offset);
+                spawnAgent(unitID, teamPos + offset);
             }
         }
 
@@ -467,7 +467,7 @@ public class AIController : AController {
             // units above or below the team.
             spawnPos.y = Location.y;
 
-            AAgent spawnActor = spawnAgent(RecruitID, spawnPos);
+            spawnAgent(RecruitID, spawnPos);
         }
     }
 
@@ -672,7 +672,6 @@ public class AIController : AController {
     /// </summary>
     protected void doAgent_KillAll(GameObject thisKiller) {
 
-        int remainUnits = tacticalTeam.TeamAgents.Count;
         while (0 < tacticalTeam.TeamAgents.Count) {
             TacticalAgent tAgent    =  tacticalTeam.TeamAgents[0];
             AAgent        aAgent    = tAgent.Instigator as AAgent;

@@ -11,8 +11,7 @@ public class AIEval_ChangeOfArmy : AIEvaluator
 	{
         // A constant low rating, so this option only wins when the others score below 0.05 times
         // their bias.
-        float score = 0.05f;
-        return score * desiredBias;
+        return 0.05f * desiredBias;
 	}
 	
 	public override void GiveGoal(AController aCtl)

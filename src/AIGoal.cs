@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// Goal Const
 /// </summary>
 public class AIGoalConst {
-    public const float  Tweaker_Population = (float) 0.618f;
+    public const float  Tweaker_Population = 0.618f;
     public const float  Tweaker_Combat = 1f;
 }
 
@@ -180,7 +180,6 @@ public class AIGoal_MoveToBarrack : AIGoalComposite {
         Transform bestDetect = aIR.FindClosestNoticed() ;
 
         // 2. Attack to Position
-        RemoveAllSubgoals();
         PushSubgoal(new AIGoal_AttackToPosition(Instigator, bestDetect.position));
     }
 }
