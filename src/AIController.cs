@@ -544,8 +544,8 @@ public class AIController : AController {
 
         float randomChance = Random.Range(1, 100);
         if (randomChance <= ReasearchComp.TombStoneChance) {
-            // Drops population minus 1 stones, with at least 1. For population 4 that is 3 stones,
-            // at angles of 0, 120 and 240 degrees.
+            // Drops population minus 1 stones, with at least 1. For population 4 that is 3 stones:
+            // one at the agent's spot and two scattered randomly around it.
             int iCount = Mathf.Max(1, aAgent.Population - 1);
             float unitRad = Mathf.PI * 2 / iCount;
             for (int i = 0; i < iCount; i++) {

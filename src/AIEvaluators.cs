@@ -9,8 +9,8 @@ public class AIEval_ChangeOfArmy : AIEvaluator
     
     public override float CalculateRating(AController aCtl)
 	{
-        // A constant low rating, so this option only wins when the others score below 0.05 times
-        // their bias.
+        // A constant low rating, so this option wins only when every other rating is below 0.05
+        // times this evaluator's bias.
         return 0.05f * desiredBias;
 	}
 	
@@ -32,12 +32,12 @@ public class AIEval_Combat : AIEvaluator
         AIRobot aBot = aCtl as AIRobot;
         float score = 0f;
         if (aBot.IsTargetPresent) {
-            // 1.1 ~ 0.1 (attack ratio low = 1.1 high = 0.1)
+            // Hero health / max health: 0 ~ 1, higher when healthier.
             float health = aBot.BotRating_Health();
-            // 2 ~ 0.5 (ratio low = 2 high = 0.5)
+            // Own team strength / target team strength: unbounded, above 1 when stronger.
             float force = aBot.BotRating_Force();
 
-            // The product of health and force ranges from about 0.05 to 2.2 before bias.
+            // Health times force, scaled by the combat tweaker and then by the bias.
             score = AIGoalConst.Tweaker_Combat * (health * force);
             score *= desiredBias;
         }

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-/// <summary>
-/// Artificial Intelligent Machine - Robot Controller Goal State Machine.
-/// </summary>
+// Artificial Intelligent Machine - Robot Controller Goal State Machine.
 
 /// <summary>
 /// Goal Const
@@ -217,7 +215,7 @@ public class AIGoal_MoveToPosition : AIGoalComposite {
 
 
 /// <summary>
-/// Composit Goal
+/// Atomic goal: waits at a barrack until recruiting finishes
 /// </summary>
 public class AIGoal_Recruit : AIGoalBase {
     
@@ -233,7 +231,6 @@ public class AIGoal_Recruit : AIGoalBase {
         // if status is inactive, call Activate()
         activateIfInactive();
         
-        // process the subgoals
         AIRobot aIR = Instigator as AIRobot;
         // Stays active until the bot is at a barrack and recruiting has finished.
         if (aIR.IsBarrackPresent && aIR.IsRecruitFinish) {
@@ -278,7 +275,7 @@ public class AIGoal_Thinker : AIGoalThink {
     }
 
     /// <summary>
-    /// These two stack onto the current goals without clearing them.
+    /// Stacks a move goal onto the current goals without clearing them.
     /// </summary>
     public void AddGoal_MoveToPosition(Vector3 pos) {
         PushSubgoal(new AIGoal_MoveToPosition(Instigator, pos));
