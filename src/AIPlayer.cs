@@ -25,12 +25,12 @@ public class AIPlayer : AIController
 			if(null != teaminfo)
 			{
 				// The local player keeps the saved name; bots get a random name and red color.
-				string name = PlayerPrefs.GetString("PreviousName");
+				string playerName = PlayerPrefs.GetString("PreviousName");
 				if(!IsLocalControll)
 				{
-					name = Singleton<DataTable>.Instance.RandomAIName();
+					playerName = Singleton<DataTable>.Instance.RandomAIName();
 				}
-				teaminfo.SetName(name);
+				teaminfo.SetName(playerName);
 				if(!IsLocalControll)
 					teaminfo.SetColor(Color.red);
 				else

@@ -44,7 +44,7 @@ public class AIRobot : AIPlayer
 	//對方營位地標位置
 	protected List<Waypos_Barrack> allBarracks;
 	protected Transform aiNoticed = null;
-	protected Transform aiPNoticed = null;
+	protected Transform aiPrevNoticed = null;
 
 	protected TimerRegulator rtTargeting;			// 定期回傳請求（間格不需要正確）
 	protected TimerRegulator rtGoalTimer;			// 有限次數的記數器
@@ -89,7 +89,7 @@ public class AIRobot : AIPlayer
 			aiUpgradeComp.Respawn();
 		}
 
-		aiPNoticed = null;
+		aiPrevNoticed = null;
 		aiNoticed = null;
 		
 		goalThinker.RemoveAllSubgoals();
@@ -194,12 +194,12 @@ public class AIRobot : AIPlayer
 	// return Nearest barracks Trans
 	public Transform FindClosestNoticed()
 	{
-		Transform CloseBarracks = findNearestWaypos(this.Location, aiPNoticed);
+		Transform CloseBarracks = findNearestWaypos(this.Location, aiPrevNoticed);
 		if(null != CloseBarracks)
 		{
 			// Remembers the previous barracks so the next search skips it, keeping the bot from
 			// bouncing between two.
-			aiPNoticed = aiNoticed;
+			aiPrevNoticed = aiNoticed;
 			aiNoticed = CloseBarracks;
 		}
 		return CloseBarracks;
@@ -212,8 +212,8 @@ public class AIRobot : AIPlayer
 	{
 		allBarracks = new List<Waypos_Barrack>();
 
-		Waypos_Barrack[] arrBran = GameObject.FindObjectsOfType<Waypos_Barrack>();
-		foreach (Waypos_Barrack b in arrBran)
+		Waypos_Barrack[] foundBarracks = GameObject.FindObjectsOfType<Waypos_Barrack>();
+		foreach (Waypos_Barrack b in foundBarracks)
 		{
 			allBarracks.Add(b);
 		}
@@ -222,9 +222,9 @@ public class AIRobot : AIPlayer
 	//------------------------------------------------------------------------
 	// rearrange to random index or...
 	//------------------------------------------------------------------------
-	protected void doRearrangeAINoticed(int rat)
+	protected void doRearrangeAINoticed(int method)
 	{
-		if(0 != rat)
+		if(0 != method)
 		{
 			int length = allBarracks.Count;
 			// Fisher-Yates shuffle, used for any non-zero method.
@@ -239,19 +239,19 @@ public class AIRobot : AIPlayer
 	}
 	
 	//------------------------------------------------------------------------
-	protected Transform findNearestWaypos(Vector3 pos, Transform igTrans)
+	protected Transform findNearestWaypos(Vector3 pos, Transform ignoreTrans)
 	{
 		Transform bestWaypoint = null;
 		float minDistance = float.MaxValue;
-		foreach(Waypos_Barrack wgo in allBarracks)
+		foreach(Waypos_Barrack barrack in allBarracks)
 		{
-			float tmp = (wgo.transform.position - pos).Size2D();
+			float dist = (barrack.transform.position - pos).Size2D();
 			// A zero distance is excluded, so a barracks exactly under the bot is never chosen.
-			if (0 < tmp && tmp < minDistance && !wgo.transform.Equals(igTrans))
+			if (0 < dist && dist < minDistance && !barrack.transform.Equals(ignoreTrans))
 			{
 				// find the nearest waypoint
-				minDistance = tmp;
-				bestWaypoint = wgo.transform;
+				minDistance = dist;
+				bestWaypoint = barrack.transform;
 			}
 		}
 		return bestWaypoint;
@@ -287,10 +287,10 @@ public class AIRobot : AIPlayer
 			if(!tacticalHero.ValidTarget(it.TeamHero))
 				continue;
 
-			float tmp = (it.Location - this.Location).Size2D();
-			if(tmp < minDistance)
+			float dist = (it.Location - this.Location).Size2D();
+			if(dist < minDistance)
 			{
-				minDistance = tmp;
+				minDistance = dist;
 				tgt = it;
 			}
 		}
@@ -333,8 +333,8 @@ public class AIRobot : AIPlayer
 
 	protected void doAITrade()
 	{
-		int powerOfPlus = 0;
-		int unitID = GetMaxSoldierID(ref powerOfPlus);
+		int maxUnitCount = 0;
+		int unitID = GetMaxSoldierID(ref maxUnitCount);
 		bool isTrade = false;
 		switch(aiSchool)
 		{
@@ -345,13 +345,13 @@ public class AIRobot : AIPlayer
 		case EAI_SCHOOL.MARINE:
 			if(0 == unitID && 3 <= CurrentLevel)	// 無機械類
 			{
-				if(5 < powerOfPlus && 4 > tacticalTeam.GetAgentCount(4))
+				if(5 < maxUnitCount && 4 > tacticalTeam.GetAgentCount(4))
 				{
 					// --補滿神兵8(成單位)
 					isTrade = true;
 					aiUpgradeComp.DoTrade(this, EREASEARCH_UPGRADE.TRADE_GOD);
 				}
-				else if(8 < powerOfPlus && CurrentLevel >= 7 
+				else if(8 < maxUnitCount && CurrentLevel >= 7 
 				        && 2 > tacticalTeam.GetAgentCount(7))
 				{
 					// 當擁有兵力總和大於8時，
@@ -365,13 +365,13 @@ public class AIRobot : AIPlayer
 		case EAI_SCHOOL.FIREBAT:
 			if(1 != unitID)
 			{
-				EREASEARCH_UPGRADE t = EREASEARCH_UPGRADE.TRADE_FIREBAT_3x3;
-				if(powerOfPlus > 5)
-					t = EREASEARCH_UPGRADE.TRADE_FIREBAT_5x5;
+				EREASEARCH_UPGRADE cheatTrade = EREASEARCH_UPGRADE.TRADE_FIREBAT_3x3;
+				if(maxUnitCount > 5)
+					cheatTrade = EREASEARCH_UPGRADE.TRADE_FIREBAT_5x5;
 
 				isTrade = true;
 				// Cheat trades are used when the main troop type is not the school's own.
-				aiUpgradeComp.DoTradeCheat(this, t);
+				aiUpgradeComp.DoTradeCheat(this, cheatTrade);
 			}
 			else if(CurrentLevel >= 3 
 			        && 4 > tacticalTeam.GetAgentCount(3))
@@ -385,12 +385,12 @@ public class AIRobot : AIPlayer
 		case EAI_SCHOOL.MACHINES:
 			if(2 != unitID)
 			{
-				EREASEARCH_UPGRADE r = EREASEARCH_UPGRADE.TRADE_MACHINE_6x3;
-				if(powerOfPlus > 8)
-					r = EREASEARCH_UPGRADE.TRADE_MACHINE_9x5;
+				EREASEARCH_UPGRADE cheatTrade = EREASEARCH_UPGRADE.TRADE_MACHINE_6x3;
+				if(maxUnitCount > 8)
+					cheatTrade = EREASEARCH_UPGRADE.TRADE_MACHINE_9x5;
 						
 				isTrade = true;
-				aiUpgradeComp.DoTradeCheat(this, r);
+				aiUpgradeComp.DoTradeCheat(this, cheatTrade);
 			}
 			else if(3 <= CurrentLevel)
 			{

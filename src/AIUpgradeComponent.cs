@@ -119,11 +119,11 @@ public class AIUpgradeComponent : MonoEnhance {
 		}
 	}
 	
-	protected void doResearchUpgrade(int i, int propID) {
+	protected void doResearchUpgrade(int slot, int propID) {
 		TReasearch_Modifier reaModifier = reasearchComp.Modifier;
 		
 		// 移除此項目
-		reaModifier.TryRemove(i, propID);
+		reaModifier.TryRemove(slot, propID);
 		// 重新洗牌
 		reaModifier.ApplyShuffle();
 		

@@ -55,27 +55,27 @@ public class AST_Firebat : ASoldier
 
         if (tacticalAgent.HasAttackGoal)
         {
-            ATargetable tN = tacticalAgent.AttackTarget;
+            ATargetable target = tacticalAgent.AttackTarget;
 
-            if (null == tN || !tN.IsAlive)
+            if (null == target || !target.IsAlive)
             {
                 doClearAttackGoal();
             }
-            else if (!CheckWeaponAimTarget(tN, 0.5f, false))
+            else if (!CheckWeaponAimTarget(target, 0.5f, false))
             {
-                Vector3 aDist = tN.Location - Location;
+                Vector3 toTarget = target.Location - Location;
                 // Targets up to 5 units away are chased to between 30% and 50% of FireRange;
                 // farther ones are dropped. Targets between half range and full range are neither
                 // chased nor dropped.
                 float detectRng = 5f;
-                float curDist = aDist.Size2D();
+                float curDist = toTarget.Size2D();
                 if (CurrWeapon.FireRange <= curDist && curDist <= detectRng)
                 {
-                    float useBatt1 = CurrWeapon.FireRange * 0.3f;
-                    float useBatt2 = CurrWeapon.FireRange * 0.5f;
+                    float minApproachDist = CurrWeapon.FireRange * 0.3f;
+                    float maxApproachDist = CurrWeapon.FireRange * 0.5f;
 
-                    float toDist = Random.Range(useBatt1, useBatt2);
-                    MoveToRelative(tN, toDist);
+                    float toDist = Random.Range(minApproachDist, maxApproachDist);
+                    MoveToRelative(target, toDist);
                 }
                 else if (curDist > detectRng)
                 {

@@ -105,9 +105,9 @@ public class AST_God : AST_PowerBase
         expAmount = Mathf.Min(expAmount, useAmount);
 
         // check Other
-        bool isHuman = 0 < Controller.AllTS_Other.Count;
+        bool hasOtherTombs = 0 < Controller.AllTS_Other.Count;
 
-        rzSpell = Controller.ReviveSoldier(!isHuman, expAmount);
+        rzSpell = Controller.ReviveSoldier(!hasOtherTombs, expAmount);
         // Power is only spent when the revive succeeds.
         if (rzSpell)
         {

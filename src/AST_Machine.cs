@@ -10,13 +10,13 @@ public class AST_Machine : AST_Marine
     /// </summary>
     protected override int getMaxHealth()
     {
-        int hPHealth = base.getMaxHealth();
+        int maxHealth = base.getMaxHealth();
         if (null != ReasearchComp)
         {
-            hPHealth -= ReasearchComp.MarineUpHP;
-            hPHealth += ReasearchComp.MachineUpHP;
+            maxHealth -= ReasearchComp.MarineUpHP;
+            maxHealth += ReasearchComp.MachineUpHP;
         }
-        return hPHealth;
+        return maxHealth;
     }
 
     #endregion

@@ -26,18 +26,18 @@ public class AST_Marine : ASoldier
 
     protected override int getMaxHealth()
     {
-        int hPHealth = base.getMaxHealth();
+        int maxHealth = base.getMaxHealth();
         if (null != ReasearchComp)
         {
-            hPHealth += ReasearchComp.SoldierHPUP;
+            maxHealth += ReasearchComp.SoldierHPUP;
             if (IsHero) {
-                hPHealth += ReasearchComp.MarineHeroUpHP;
+                maxHealth += ReasearchComp.MarineHeroUpHP;
             }
             else {
-                hPHealth += ReasearchComp.MarineUpHP;
+                maxHealth += ReasearchComp.MarineUpHP;
             }
         }
-        return hPHealth;
+        return maxHealth;
     }
 
     #endregion

@@ -37,29 +37,29 @@ public class AST_Medic : AST_PowerBase
         rtHealthing.Reset();
     }
 
-    protected ATargetable findLeastAndClosestTarget()
+    protected ATargetable findClosestHurtAlly()
     {
-        Vector3 myL = Location;
+        Vector3 myLoc = Location;
         
         ATargetable rzTar = null;
         TacticalGroup tGroup = Controller.TeamGroup;
 
-        int tAs = tGroup.TeamAgents.Count;
-        float znDist = 3f;
-        for (int index = 0; index < tAs; index++)
+        int agentCount = tGroup.TeamAgents.Count;
+        float nearestDist = 3f;
+        for (int index = 0; index < agentCount; index++)
         {
-            AAgent aA = tGroup.TeamAgents[index].Instigator as AAgent;
-            if (this != aA && null != aA && aA.IsAlive)
+            AAgent ally = tGroup.TeamAgents[index].Instigator as AAgent;
+            if (this != ally && null != ally && ally.IsAlive)
             {
-                float drDist = Vector3.Distance(aA.Location, myL);
+                float dist = Vector3.Distance(ally.Location, myLoc);
                 // Integer division: this is 1 at full health and 0 otherwise, so any hurt ally
                 // qualifies.
-                float difHum = aA.Health / aA.MaxHealth;
+                float healthRatio = ally.Health / ally.MaxHealth;
                 // Picks the closest hurt ally within 3 units; a full-health one is never chosen.
-                if (drDist < znDist && 1f > difHum)
+                if (dist < nearestDist && 1f > healthRatio)
                 {
-                    rzTar = aA;
-                    znDist = drDist;
+                    rzTar = ally;
+                    nearestDist = dist;
                 }
             }
         }
@@ -71,7 +71,7 @@ public class AST_Medic : AST_PowerBase
         base.FixedUpdate();
         if (IsAlive) {
             if (rtCheckTarget.IsReady()) {
-                healthTarget = findLeastAndClosestTarget();
+                healthTarget = findClosestHurtAlly();
             }
         }
     }
@@ -103,20 +103,20 @@ public class AST_Medic : AST_PowerBase
             return;
         }
 
-        Vector3 aDist = healthTarget.Location - Location;
-        Vector3 dirTest = Vector3.zero;
-        dirTest.x = aDist.x;
+        Vector3 toTarget = healthTarget.Location - Location;
+        Vector3 beamEnd = Vector3.zero;
+        beamEnd.x = toTarget.x;
         // The beam end is local to the line: world x and z map to line x and y, with z pushed
         // toward the camera.
-        dirTest.y = aDist.z;
-        dirTest.z = -0.5f;
+        beamEnd.y = toTarget.z;
+        beamEnd.z = -0.5f;
 
         if (!TractionLine.enabled)
         {
             TractionLine.enabled = true;
         }
 
-        TractionLine.SetPosition(1, dirTest);
+        TractionLine.SetPosition(1, beamEnd);
         if(rtHealthing.IsReady())
         {
             Power--;

@@ -134,8 +134,8 @@ public class AST_PowerBase : ASoldier
 
         if (hero.TacAgent.HasAttackGoal)
         {
-            ATargetable Tar = hero.TacAgent.AttackTarget;
-            if(null == Tar || !Tar.IsAlive)
+            ATargetable target = hero.TacAgent.AttackTarget;
+            if(null == target || !target.IsAlive)
             {
                 doClearAttackGoal();
             }

@@ -76,7 +76,7 @@ public class AST_Shaman : AST_PowerBase {
 	
 	protected void startCasting() {
 		// 找尋施咒目標
-		bloodlustTarget = findLeastAndClosestTarget();
+		bloodlustTarget = findBloodlustTarget();
 		// With no valid target nothing starts and inCasting stays false, so the search repeats on
 		// the next shot.
 		if (!inCasting && null != bloodlustTarget) {
@@ -88,25 +88,25 @@ public class AST_Shaman : AST_PowerBase {
 	}
 	
 	// 尋找施咒目標
-	protected ASoldier findLeastAndClosestTarget() {
+	protected ASoldier findBloodlustTarget() {
 		TacticalGroup teamGroup = Controller.TeamGroup;
 		int teamNums = teamGroup.TeamAgents.Count;
 		Vector3 currLoc = Location;
 		for(int i=0; i<teamNums; ++i) {
-			ASoldier As = teamGroup.TeamAgents[i].Instigator as ASoldier;
-			if (null != As && As.IsAlive) {
-				float distance = Vector3.Distance(As.Location, currLoc);
-				float healthPct = As.Health / As.MaxHealth;
+			ASoldier soldier = teamGroup.TeamAgents[i].Instigator as ASoldier;
+			if (null != soldier && soldier.IsAlive) {
+				float distance = Vector3.Distance(soldier.Location, currLoc);
+				float healthPct = soldier.Health / soldier.MaxHealth;
 				
 				// Returns the first matching agent in list order, not the closest;
 				// FireIntervalModifier of exactly 1 means the target is not already buffed.
 				if (3f > distance 
-				 && As.TeamRating != this.TeamRating
-				 && As.IsCreatures
-				 && As.IsFiring 
-				 && 1f == As.FireIntervalModifier
+				 && soldier.TeamRating != this.TeamRating
+				 && soldier.IsCreatures
+				 && soldier.IsFiring 
+				 && 1f == soldier.FireIntervalModifier
 				    ) {
-					return As;
+					return soldier;
 				}
 			}
 		}

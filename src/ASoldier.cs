@@ -113,10 +113,10 @@ public class ASoldier : AAgent {
 	}
 	
 	// 設定隊長
-	public void SetLeader(bool isTrue) {
+	public void SetLeader(bool isLeader) {
 		// 設定團隊顏色
 		TeamFlags.color = AvatarColor;
-		TeamFlags.enabled = isTrue;
+		TeamFlags.enabled = isLeader;
 	}
 	
 	

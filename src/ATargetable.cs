@@ -7,7 +7,7 @@ public class ATargetable : Targetable
 {
     public delegate void ENotify_TargetEvent(ATargetable thisTarget, ATargetable thisInstigator);
     public delegate void ENotify_Changed(int oldHealth, int currHealth);
-    public delegate void ENotify_Update(int currHealth);
+    public delegate void ENotify_Update(int currValue);
 
     //     Delegate for pass damage callback.
     public delegate void ENotify_TargetDamage(ATargetable thisTarget, ATargetable thisDamager, int dmgAmount, Vector3 hitLoc, Vector3 hitMomentum);
@@ -117,15 +117,15 @@ public class ATargetable : Targetable
     }
     public void GetCollisionCylinder(out float CollisionRadius, out float CollisionHalfHeight)
     {
-        var aVector = GetCollisionExtents();
-        CollisionRadius = aVector.x;
-        CollisionHalfHeight = aVector.y;
+        var extents = GetCollisionExtents();
+        CollisionRadius = extents.x;
+        CollisionHalfHeight = extents.y;
     }
 
-    public bool IsSameTeam(ATargetable InCtl)
+    public bool IsSameTeam(ATargetable other)
     {
         // TeamID -1 means no team and never matches, not even another -1.
-        return ((InCtl.TeamID != -1) && (InCtl.TeamID == TeamID));
+        return ((other.TeamID != -1) && (other.TeamID == TeamID));
     }
     public bool IsSameTeam(int tID)
     {
@@ -134,10 +134,10 @@ public class ATargetable : Targetable
     /// <summary>
     /// A valid target is alive, is not this object and is not on its team.
     /// </summary>
-    public bool ValidTarget(ATargetable InCtl)
+    public bool ValidTarget(ATargetable other)
     {
-        return ((null != InCtl) &&
-        (this != InCtl) && InCtl.IsAlive && (!InCtl.IsSameTeam(this)));
+        return ((null != other) &&
+        (this != other) && other.IsAlive && (!other.IsSameTeam(this)));
     }
 
     protected virtual int getMaxHealth()

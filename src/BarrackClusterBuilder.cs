@@ -46,11 +46,11 @@ public class BarrackClusterBuilder : MonoBehaviour {
 	void makeElemsProduce(ref TBarrackElems elem)
 	{
 		Waypos[] allWpt = elem.RndTrans.GetComponentsInChildren<Waypos>();
-		foreach(Waypos wpTret in allWpt)
+		foreach(Waypos wp in allWpt)
 		{
 			// One barracks per Waypos under the element's root transform, scattered within
 			// SpawnRadius.
-			spawnOneUnit(wpTret.transform.position.x, wpTret.transform.position.z, elem.MinVal, elem.MaxVal, elem.SpawnRadius);
+			spawnOneUnit(wp.transform.position.x, wp.transform.position.z, elem.MinVal, elem.MaxVal, elem.SpawnRadius);
 		}
 	}
 
