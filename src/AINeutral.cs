@@ -48,7 +48,7 @@ public class AINeutral : AIController {
 	{
 		base.Awake();
 		// Neutrals always take team 0.
-		TeamID = 0;		//AI對手ID強制
+		TeamID = GlobalConst.TEAM_NEUTRAL;		//AI對手ID強制
 		TeamColor = PatrolCR;
 
 		// Captured once so regeneration and patrols return to the starting spot.

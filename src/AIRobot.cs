@@ -307,8 +307,8 @@ public class AIRobot : AIPlayer
 		IsRecruitFinish = false;
 		IsBarrackPresent = true;
 
-		// Clears the current subgoals unless goal type 4 is absent.
-		if(!goalThinker.IsNotPresent(4))
+		// Clears the current subgoals when a move-to-barracks goal is present.
+		if(!goalThinker.IsNotPresent((int)E_GOALTYPE.MOVE_TO_BARRACK))
 		{
 			goalThinker.RemoveAllSubgoals();
 		}
@@ -416,7 +416,7 @@ public class AIRobot : AIPlayer
 			// Range 0 to 99 with <= 20 gives a 21% chance; needs MIDDILE or harder, level 9, and
 			// no unit 6.
 			if(rnd <= 20				// 20/100 機率觸發
-			   && 1 <= (int)AiType
+			   && EAI_TYPE.MIDDILE <= AiType
 			   && 9 <= CurrentLevel 				// 需已升到鍛造9等以上
 			   && 0 >= tacticalTeam.GetAgentCount(6))	// 防止拿太多大砲
 			{

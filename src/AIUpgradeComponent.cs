@@ -54,7 +54,7 @@ public class AIUpgradeComponent : MonoEnhance {
 		TTrade_Modifier tradeModifier = aRobot.TradeModifier;
 		// Only the first three slots are tried; the first affordable trade ends the loop, so at
 		// most one trade is made per call.
-		for(int i=0; i<3; ++i) {
+		for(int i=0; i<GlobalConst.MAX_TRADE; ++i) {
 			int propID = tradeModifier.AllUplvlMap[i];
 			if (-1 == propID) {
 				continue;
@@ -103,7 +103,7 @@ public class AIUpgradeComponent : MonoEnhance {
 	// doRandReasearch
 	protected void doChooseOneUpgrade() {
 		TReasearch_Modifier reaModifier = reasearchComp.Modifier;
-		for(int i=0; i<3; ++i) {
+		for(int i=0; i<GlobalConst.MAX_REASEARCH; ++i) {
 			int propId = reaModifier.AllUplvlMap[i];
 			if (-1 == propId) {
 				continue;
