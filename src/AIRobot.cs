@@ -435,8 +435,7 @@ public class AIRobot : AIPlayer
 		if(null != aiNoticed)
 		{
 			Gizmos.color = this.TeamColor;
-			Transform tgt = aiNoticed;
-			Gizmos.DrawLine(this.Location + Vector3.up * 2.0f, tgt.position + Vector3.up * 2.0f);
+			Gizmos.DrawLine(this.Location + Vector3.up * 2.0f, aiNoticed.position + Vector3.up * 2.0f);
 		}
 	}
 }

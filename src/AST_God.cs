@@ -96,8 +96,6 @@ public class AST_God : AST_PowerBase
 
     protected void finishedCasting()
     {
-        bool rzSpell = true;
-
         int useAmount = ReviveAmount + (null != ReasearchComp ? ReasearchComp.GodUpAmount : 0);
 
         // custom logic
@@ -107,7 +105,7 @@ public class AST_God : AST_PowerBase
         // check Other
         bool hasOtherTombs = 0 < Controller.AllTS_Other.Count;
 
-        rzSpell = Controller.ReviveSoldier(!hasOtherTombs, expAmount);
+        bool rzSpell = Controller.ReviveSoldier(!hasOtherTombs, expAmount);
         // Power is only spent when the revive succeeds.
         if (rzSpell)
         {

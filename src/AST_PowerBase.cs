@@ -83,8 +83,7 @@ public class AST_PowerBase : ASoldier
 
         if (rtPower.IsReady() && 
             currPower < MaxPower && isEnable_Repower()){
-            int useAmount = getRegenAmount();
-            ChangePower(useAmount);
+            ChangePower(getRegenAmount());
         }
 
         if(null != powerBar) {
@@ -104,7 +103,6 @@ public class AST_PowerBase : ASoldier
     }
 
     public void ChangePower(int value) {
-        int prePower = Power;
         Power += value;
     }
 

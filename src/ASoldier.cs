@@ -181,7 +181,7 @@ public class ASoldier : AAgent {
 			}
 			else if (0 < CurrentArmor) {
 				// 護甲減傷
-				reduction = (int)((float)CurrentArmor * this.armorUpFactor);
+				reduction = (int)(CurrentArmor * this.armorUpFactor);
 			}
 		}
 		

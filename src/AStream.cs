@@ -27,7 +27,7 @@ public class AStream : Targetable {
 		
 		// Time_Recovery is used as a rate, so 5 gives a 0.2-second period; zero would divide by
 		// zero.
-		rtRecovery = new TimerElapsed(1f / (float)Time_Recovery);
+		rtRecovery = new TimerElapsed(1f / Time_Recovery);
 		
 		if (null == Influence) {
 			Influence = GetComponentInChildren<Trigger_DetectForces>();

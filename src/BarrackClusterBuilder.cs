@@ -37,13 +37,12 @@ public class BarrackClusterBuilder : MonoBehaviour {
 		// make villlage
 		foreach(TBarrackElems it in Elems)
 		{
-			TBarrackElems itt = it;
-			makeElemsProduce(ref itt);
+			makeElemsProduce(it);
 		}
 	}
 	
 	//------------------------------------------------------------------------
-	void makeElemsProduce(ref TBarrackElems elem)
+	void makeElemsProduce(TBarrackElems elem)
 	{
 		Waypos[] allWpt = elem.RndTrans.GetComponentsInChildren<Waypos>();
 		foreach(Waypos wp in allWpt)
