@@ -40,8 +40,7 @@ public class AIUpgradeComponent : MonoEnhance {
 			// 貿易修改器
 			TTrade_Modifier tradeModifier = aRobot.TradeModifier;
 			
-			// Shuffle is applied before the lookup, so the table row is read with the current
-			// rating.
+			// Reshuffles the trade slots by the current rating.
 			tradeModifier.ApplyShuffle(aRobot.GetMaxSoldierRating());
 			TTrade_TPropertys tpty = Singleton<TTrade_DataTable>.Instance.PropsTable[propID];
 			aRobot.DoTrade(tpty.UnitID, tpty.UnitNums, tpty.MakeUnitID, tpty.MakeUnitNums);
@@ -93,14 +92,13 @@ public class AIUpgradeComponent : MonoEnhance {
 	
 	// 升級事件通知
 	protected void OnNotify_UpgradeLevel(AController thisCtl, int oldValue, int newValue) {
-		// Levels from 50 to 53 give three upgrade picks, one for each level gained.
+		// Levels from 5 to 8 give three upgrade picks, one for each level gained.
 		for(int i=(oldValue + 1); i<=newValue; ++i) {
 			// 隨機抽選1種研究升級
 			doChooseOneUpgrade();
 		}
 	}
 	
-	// doRandReasearch
 	protected void doChooseOneUpgrade() {
 		TReasearch_Modifier reaModifier = reasearchComp.Modifier;
 		for(int i=0; i<GlobalConst.MAX_REASEARCH; ++i) {

@@ -1,12 +1,12 @@
 using UnityEngine;
 
 // 火箭兵
+/// <summary>
+/// Rocket unit picking one of eight muzzles; unlike the multi tank it fires nothing without a
+/// weapon.
+/// </summary>
 public class AST_TankRocket : ASoldier {
 	
-	/// <summary>
-	/// Rocket unit picking one of eight muzzles; unlike the multi tank it fires nothing without a
-	/// weapon.
-	/// </summary>
 	protected override void doAimShoot(ATargetable shootTar) {
 		if (null != CurrWeapon) {
 			Vector3 shootLoc = shootTar.Location;	// Location + Forward * 100,  (手動瞄準)

@@ -1,12 +1,12 @@
 using UnityEngine;
 
 // 一般戰鬥部隊
+/// <summary>
+/// Soldier with shield, armour and research bonuses; the shield absorbs damage before armour
+/// applies.
+/// </summary>
 public class ASoldier : AAgent {
 
-	/// <summary>
-	/// Soldier with shield, armour and research bonuses; the shield absorbs damage before armour
-	/// applies.
-	/// </summary>
 	[SerializeField]
 	protected AudioClip DeathSound;
 

@@ -1,11 +1,11 @@
 using UnityEngine;
 
 // AST櫻花王
+/// <summary>
+/// Area that heals HP or restores power of every agent on the occupying team, wherever they
+/// stand.
+/// </summary>
 public class AStream : Targetable {
-	/// <summary>
-	/// Area that heals HP or restores power of every agent on the occupying team, wherever they
-	/// stand.
-	/// </summary>
 	protected AIController Controller;
 	
 	[SerializeField]
