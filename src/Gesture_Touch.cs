@@ -141,9 +141,9 @@ public class Gesture_Touch : MonoBehaviour
             // nothing does nothing. A tap on the floor moves the squad.
             if (FloorObject != gesture.pickedObject)
             {
-                DroppedPickup_Bubble dropP = null != gesture.pickedObject ? gesture.pickedObject.GetComponent<DroppedPickup_Bubble>() : null;
-                if (null != dropP && !dropP.HasHidden)
-                    MonoSingleton<GameManager>.Instance.thisPlayer.CaptureSoldier(dropP);
+                DroppedPickup_Bubble bubble = null != gesture.pickedObject ? gesture.pickedObject.GetComponent<DroppedPickup_Bubble>() : null;
+                if (null != bubble && !bubble.HasHidden)
+                    MonoSingleton<GameManager>.Instance.thisPlayer.CaptureSoldier(bubble);
             } else {
                 Vector3 pos = WorldCoordinateForGesturePoint(gesture.position);
                 pos.y = 0.5f;
@@ -198,13 +198,13 @@ public class Gesture_Touch : MonoBehaviour
             gesturePoints.Add(new Vector2(pt3.x, pt3.z));
         }
 
-        Gesture_Recognize rcog = new Gesture_Recognize(gesturePoints, -1, string.Empty);
+        Gesture_Recognize recognizer = new Gesture_Recognize(gesturePoints, -1, string.Empty);
         // The resampled points are used below as world positions, relative to the first of them.
-        var fmtPoints = rcog.Resample(64);
+        var fmtPoints = recognizer.Resample(64);
 
-        rcog.Normalize();
+        recognizer.Normalize();
 
-        var result = rcog.Recognize(Singleton<Gesture_Library>.Instance, false);
+        var result = recognizer.Recognize(Singleton<Gesture_Library>.Instance, false);
         Debug.Log(result);
         // A negative ID means no library shape matched, so the drawn path itself becomes the
         // formation.

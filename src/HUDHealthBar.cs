@@ -26,12 +26,12 @@ public class HUDHealthBar : MonoBehaviour {
 	/// </summary>
 	protected Vector3		prevTransPos			= Vector3.one * -1000;
     //
-    bool                    isAllShow               = false;
-    float                   showElapsedTime         = 0;
+    bool                    isAlwaysShow            = false;
+    float                   showEndTime             = 0;
     bool                    isHealthShow            = false;
     //
     bool                    isHealthBlink           = false;
-    float                   blinkElapsedTime        = 0;
+    float                   blinkEndTime            = 0;
 	
 	// Call once, when the script has been enabled
 	private void Awake()
@@ -64,10 +64,10 @@ public class HUDHealthBar : MonoBehaviour {
             }
 
             //
-            if (!isAllShow && Time.time >= showElapsedTime)
+            if (!isAlwaysShow && Time.time >= showEndTime)
             {
                 isHealthShow                = false;
-                showElapsedTime             = 0;
+                showEndTime                 = 0;
                 gameObject.SetActive(false);
             }
 
@@ -80,10 +80,10 @@ public class HUDHealthBar : MonoBehaviour {
         }
 
         //
-        if (isHealthBlink && Time.time >= blinkElapsedTime)
+        if (isHealthBlink && Time.time >= blinkEndTime)
         {
             isHealthBlink                   = false;
-            blinkElapsedTime                = 0;
+            blinkEndTime                    = 0;
             HealthTweenAlpha.enabled        = false;
         }
     }
@@ -127,7 +127,7 @@ public class HUDHealthBar : MonoBehaviour {
     //
     public void SetAlwaysShow(bool isShow = true)
     {
-        isAllShow                           = isShow;
+        isAlwaysShow                        = isShow;
         // bindTarget must be set before this is called.
         SetHealth(bindTarget.Health);
     }
@@ -191,7 +191,7 @@ public class HUDHealthBar : MonoBehaviour {
         isHealthShow            = isShow;
         gameObject.SetActive(isShow);
         // Visibility lasts 1.5 seconds from this call.
-        showElapsedTime         = (isShow) ? Time.time + 1.5f : 0;
+        showEndTime             = (isShow) ? Time.time + 1.5f : 0;
 		if (isShow)
 		{
 			doUpdateHealthColor();
@@ -202,7 +202,7 @@ public class HUDHealthBar : MonoBehaviour {
 		}
     }
 
-    public void doBlinkHealth(bool isShow = true)
+    public void doBlinkHealth(bool isBlink = true)
     {
         // Enabling happens only at blink start; repeat calls just push the deadline.
         if (!isHealthBlink)
@@ -210,7 +210,7 @@ public class HUDHealthBar : MonoBehaviour {
             HealthTweenAlpha.enabled        = true;
         }
 
-        isHealthBlink                       = isShow;
-        blinkElapsedTime                    = (isShow) ? Time.time + 1.5f : 0;
+        isHealthBlink                       = isBlink;
+        blinkEndTime                        = (isBlink) ? Time.time + 1.5f : 0;
     }
 }

@@ -50,15 +50,15 @@ public class HUDPanel_OverGame : MonoBehaviour {
     {
         // current score, counted up frame by frame
         int lastValue                   = 0;
-        int incScore                    = 1;
+        int step                        = 1;
         // Step growth is based on the digit count, so large scores still finish quickly; each step
         // adds more than the last.
-        int incVal                      = MathUtility.CalcNumberCount(currScore);
+        int stepGrowth                  = MathUtility.CalcNumberCount(currScore);
         while (lastValue < currScore)
         {
             txtCurrScore.text           = string.Empty + lastValue;
-            lastValue                  += incScore;
-            incScore                   += incVal;
+            lastValue                  += step;
+            step                       += stepGrowth;
             yield return new WaitForSeconds(0.02f);
         }
 
@@ -76,15 +76,15 @@ public class HUDPanel_OverGame : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
 
         lastValue                       = 0;
-        incScore                        = 1;
-        incVal                          = MathUtility.CalcNumberCount(killNums);
+        step                            = 1;
+        stepGrowth                      = MathUtility.CalcNumberCount(killNums);
         txtKilled.gameObject.SetActive(true);
         // Zero kills skips the loop and shows 0 directly.
         while (lastValue < killNums)
         {
             txtKilled.text              = string.Empty + lastValue;
-            lastValue                  += incScore;
-            incScore                   += incVal;
+            lastValue                  += step;
+            step                       += stepGrowth;
             yield return new WaitForSeconds(0.03f);
         }
         txtKilled.text                  = string.Empty + killNums;

@@ -142,19 +142,19 @@ public class HUDScoreBoard : MonoBehaviour
 
     /// <summary>
     /// Sorts in place, highest CurrentScore first, by swapping any later entry that beats slot
-    /// IdxZ. For example, 5,9,7 → 9,5,7 → 9,7,5.
+    /// `slot`. For example, 5,9,7 → 9,5,7 → 9,7,5.
     /// </summary>
     protected void doSortAllScore()
     {
-        for (int Idx = allObjects.Count - 1, IdxZ = 0; IdxZ <= Idx; ++IdxZ)
+        for (int lastIdx = allObjects.Count - 1, slot = 0; slot <= lastIdx; ++slot)
         {
-            for (int IdxY = IdxZ; IdxY <= Idx; ++IdxY)
+            for (int other = slot; other <= lastIdx; ++other)
             {
-                if (allObjects[IdxZ].ScoreComp.CurrentScore < allObjects[IdxY].ScoreComp.CurrentScore)
+                if (allObjects[slot].ScoreComp.CurrentScore < allObjects[other].ScoreComp.CurrentScore)
                 {
-                    AIController temp = allObjects[IdxZ];
-                    allObjects[IdxZ] = allObjects[IdxY];
-                    allObjects[IdxY] = temp;
+                    AIController temp = allObjects[slot];
+                    allObjects[slot] = allObjects[other];
+                    allObjects[other] = temp;
                 }
             }
         }
