@@ -200,7 +200,7 @@ public class Gesture_Touch : MonoBehaviour
 
         Gesture_Recognize recognizer = new Gesture_Recognize(gesturePoints, -1, string.Empty);
         // The resampled points are used below as world positions, relative to the first of them.
-        var fmtPoints = recognizer.Resample(64);
+        var fmtPoints = recognizer.Resample(Gesture_Recognize.NUM_POINTS);
 
         recognizer.Normalize();
 

@@ -80,7 +80,7 @@ public class HUDResearchRegions : MonoEnhance
         if (null == currModifier)
             return;
 
-        for (int indexUI = 0; indexUI < 3; ++indexUI)
+        for (int indexUI = 0; indexUI < GlobalConst.MAX_REASEARCH; ++indexUI)
         {
             // AllUplvlMap maps a card slot to a property index. -1 marks an empty slot, which is
             // shown disabled, locked and grayed.
@@ -128,7 +128,7 @@ public class HUDResearchRegions : MonoEnhance
         if (isShow)
         {
             refreshView();
-            for (int indexUI = 0; indexUI < 3; ++indexUI)
+            for (int indexUI = 0; indexUI < GlobalConst.MAX_REASEARCH; ++indexUI)
             {
                 hudList[indexUI].TFC.ResetPlay();
                 hudList[indexUI].TFC.PlayPositive();
@@ -160,7 +160,7 @@ public class HUDResearchRegions : MonoEnhance
         
         int indexUI = -1;
         int indexProp = -1;
-        for (int indexIter = 0; indexIter < 3; ++indexIter)
+        for (int indexIter = 0; indexIter < GlobalConst.MAX_REASEARCH; ++indexIter)
         {
             if (sender == hudList[indexIter].GO)
             {
@@ -183,7 +183,7 @@ public class HUDResearchRegions : MonoEnhance
         // Counts flip-back completions. Nothing further happens until all three cards have
         // reported.
         ReverseCount = 0;
-        for (int indexIter = 0; indexIter < 3; ++indexIter)
+        for (int indexIter = 0; indexIter < GlobalConst.MAX_REASEARCH; ++indexIter)
         {
             hudList[indexIter].TFC.PlayReverse(new EventDelegate(ReverseEventDelegate));
         }
@@ -194,7 +194,7 @@ public class HUDResearchRegions : MonoEnhance
         ReverseCount += 1;
         // The third completion uses up one pick. After 0.4s the panel is shown again (re-flipping
         // the cards) if picks remain, otherwise hidden. For example, 2 pending → 1 keeps it open.
-        if (3 == ReverseCount)
+        if (GlobalConst.MAX_REASEARCH == ReverseCount)
         {
             ReverseCount = 0;
             UpgradeCount -= 1;

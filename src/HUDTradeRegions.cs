@@ -82,7 +82,7 @@ public class HUDTradeRegions : MonoEnhance
 
         // AllUplvlMap holds one trade-table index per slot, and -1 marks an empty slot. Empty
         // slots keep the state refreshView gave them.
-        for(int i=0; i != 3; ++i)
+        for(int i=0; i != GlobalConst.MAX_TRADE; ++i)
         {
             int upIndex = currModifier.AllUplvlMap[i];
 
@@ -110,7 +110,7 @@ public class HUDTradeRegions : MonoEnhance
         if (null == currModifier)
             return;
 
-        for (int i = 0; i != 3; ++i)
+        for (int i = 0; i != GlobalConst.MAX_TRADE; ++i)
         {
             int upIndex = currModifier.AllUplvlMap[i];
             if(-1 == upIndex )
@@ -162,7 +162,7 @@ public class HUDTradeRegions : MonoEnhance
         if(isShow && !gameObject.activeInHierarchy)
         {           
             refreshView();
-            for (int i = 0; i != 3; ++i)
+            for (int i = 0; i != GlobalConst.MAX_TRADE; ++i)
             {
                 hudList[i].TFC.ResetPlay();
                 hudList[i].TFC.PlayPositive();
@@ -180,7 +180,7 @@ public class HUDTradeRegions : MonoEnhance
         int findIndex = -1;
         int upgradeIndex = -1;
 
-        for (int i = 0; i != 3; ++i)
+        for (int i = 0; i != GlobalConst.MAX_TRADE; ++i)
         {
             if(sender == hudList[i].GO)
             {
@@ -211,7 +211,7 @@ public class HUDTradeRegions : MonoEnhance
 
         // Each of the three reverse flips calls ReverseEventDelegate once when it finishes.
         ReverseCount = 0;
-        for (int i = 0; i != 3; ++i)
+        for (int i = 0; i != GlobalConst.MAX_TRADE; ++i)
         {
             hudList[i].TFC.PlayReverse(new EventDelegate(ReverseEventDelegate));
         }
@@ -221,7 +221,7 @@ public class HUDTradeRegions : MonoEnhance
     {
         ++ReverseCount;
         // After the third flip, the panel waits 0.4 s and then hides.
-        if (3 == ReverseCount)
+        if (GlobalConst.MAX_TRADE == ReverseCount)
         {
             ReverseCount = 0;
             StartCoroutine(doDelayAction(0.4f, delegate() {
