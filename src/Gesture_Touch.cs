@@ -251,8 +251,7 @@ public class Gesture_Touch : MonoBehaviour
 
         gestureLineRenderer.numPositions = nums;
         for (int i = 0; i < nums; i++){
-            var pos = points[i];
-            gestureLineRenderer.SetPosition(i, pos);
+            gestureLineRenderer.SetPosition(i, points[i]);
         }
     }
 

@@ -158,7 +158,7 @@ public class HUDHealthBar : MonoBehaviour {
         {
             if (0 < currHealth)
             {
-                float rate      = (float)currHealth / HealthSider.maxValue;
+                float rate      = currHealth / HealthSider.maxValue;
                 // The bar stays visible while health is at or under 40% of max.
                 SetAlwaysShow(rate <= GlobalConst.HEALTH_LOW_RATE);
                 

@@ -45,8 +45,7 @@ public class HUDLevelRegions : MonoBehaviour {
         if (null != currPlayer)
         {
             // Shows current troops over the research cap each fixed step.
-            string newStr           = currPlayer.TeamPopulationCount.ToString() + " / " + currReasearchComp.TroopsUpperLimit.ToString();
-            limitText.text          = newStr;
+            limitText.text          = currPlayer.TeamPopulationCount.ToString() + " / " + currReasearchComp.TroopsUpperLimit.ToString();
         }
     }
 

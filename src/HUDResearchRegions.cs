@@ -43,8 +43,8 @@ public class HUDResearchRegions : MonoEnhance
     {
         // Start needs at least three hudList entries, each with a Button on its GO.
         hudList[0].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[0].GO));
-        hudList[1].GO.gameObject.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[1].GO));
-        hudList[2].GO.gameObject.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[2].GO));
+        hudList[1].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[1].GO));
+        hudList[2].GO.GetComponent<Button>().onClick.AddListener(() => OnClicked(hudList[2].GO));
     }
 
     public void BindPlayer(

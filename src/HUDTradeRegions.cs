@@ -35,11 +35,11 @@ public class HUDTradeRegions : MonoEnhance
             OnClicked( hudList[0].GO);
         });
 
-        hudList[1].GO.gameObject.GetComponent<Button>().onClick.AddListener(delegate() {
+        hudList[1].GO.GetComponent<Button>().onClick.AddListener(delegate() {
             OnClicked(hudList[1].GO);
         });
 
-        hudList[2].GO.gameObject.GetComponent<Button>().onClick.AddListener(delegate() {
+        hudList[2].GO.GetComponent<Button>().onClick.AddListener(delegate() {
             OnClicked(hudList[2].GO);
         });
     }
