@@ -34,11 +34,6 @@ public class HUDResearchRegions : MonoEnhance
     protected int ReverseCount;
 
 
-    public HUDResearchRegions()
-        : base()
-    {
-    }
-
     public void Start()
     {
         // Start needs at least three hudList entries, each with a Button on its GO.
