@@ -58,33 +58,33 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport>
     /// <summary>
     /// Sends the same event name to Umeng, TalkingData and Unity Analytics.
     /// </summary>
-    protected void reportUMEvent(string eve)
+    protected void reportUMEvent(string eventId)
     {
         if (!isInit)
             return;
         //===Umeng===
-        Umeng.Analytics.Event(eve);
+        Umeng.Analytics.Event(eventId);
         //===TalkingData===
-        TalkingDataGA.OnEvent(eve, null);
+        TalkingDataGA.OnEvent(eventId, null);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(eve);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventId);
     }
     /// <summary>
-    /// The label eve becomes a parameter with count 1 for TalkingData and Unity. For example,
+    /// The label becomes a parameter with count 1 for TalkingData and Unity. For example,
     /// ("GameReport", "Enter") sends {"Enter": 1}.
     /// </summary>
-    protected void reportUMEvent(string key, string eve)
+    protected void reportUMEvent(string eventId, string label)
     {
         if (!isInit)
             return;
         //===Umeng===
-        Umeng.Analytics.Event(key, eve);
+        Umeng.Analytics.Event(eventId, label);
         //===TalkingData===
-        System.Collections.Generic.Dictionary<string, object> kvp = new System.Collections.Generic.Dictionary<string, object>();
-        kvp.Add(eve, 1);
-        TalkingDataGA.OnEvent(key, kvp);
+        System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
+        parameters.Add(label, 1);
+        TalkingDataGA.OnEvent(eventId, parameters);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(key, kvp);
+        UnityEngine.Analytics.Analytics.CustomEvent(eventId, parameters);
 
     }
 
@@ -224,12 +224,12 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport>
 
         string map = currMap;
 
-        System.Collections.Generic.Dictionary<string, string> kvp = new System.Collections.Generic.Dictionary<string, string>();
-        kvp.Add("Level", String.Empty + playLevel);
-        kvp.Add("KilledCount", String.Empty + KilledCount);
-        kvp.Add("KilledAICount", String.Empty + KilledAICount);
+        System.Collections.Generic.Dictionary<string, string> attributes = new System.Collections.Generic.Dictionary<string, string>();
+        attributes.Add("Level", String.Empty + playLevel);
+        attributes.Add("KilledCount", String.Empty + KilledCount);
+        attributes.Add("KilledAICount", String.Empty + KilledAICount);
 
-        Umeng.Analytics.Event(map, kvp);
+        Umeng.Analytics.Event(map, attributes);
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 	/// <summary>
 	/// Set at start or restart; the game-over panel gets the elapsed play time from it.
 	/// </summary>
-	private DateTime lastInterval;
+	private DateTime roundStartTime;
 
 	#region Button Events
 	public void DoStart()
@@ -66,7 +66,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 			hudPanelVictoryGame.gameObject.SetActive(false);
 		}
 		
-		lastInterval = DateTime.Now;
+		roundStartTime = DateTime.Now;
 	}
 	
 	public void DoReadyGame()
@@ -105,7 +105,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 			hudPanelVictoryGame.gameObject.SetActive(false);
 		}
 		
-		lastInterval = DateTime.Now;
+		roundStartTime = DateTime.Now;
 	}
 	
 	public void DoGameVictory()
@@ -132,7 +132,7 @@ public class GameHUD : MonoSingleton<GameHUD>
 		
 		// 打开结算面板
 		if(null != hudPanelOverGame){
-			hudPanelOverGame.StartPanel(needWaitResult, scoreComp.CurrentScore, KilledCount, DateTime.Now-lastInterval);
+			hudPanelOverGame.StartPanel(needWaitResult, scoreComp.CurrentScore, KilledCount, DateTime.Now-roundStartTime);
 		}
 	}
 	

@@ -128,11 +128,11 @@ public class GameManager : MonoSingleton<GameManager>
 	
 	protected void setCameraFollow(bool isEnable)
 	{
-		SmoothFollow2D pf = Camera.main.GetComponent<SmoothFollow2D>();
-		if(null != pf){
-			pf.enabled = isEnable;
+		SmoothFollow2D follow = Camera.main.GetComponent<SmoothFollow2D>();
+		if(null != follow){
+			follow.enabled = isEnable;
 			// Enabling follow requires thisPlayer to be set; disabling clears the target.
-			pf.target = isEnable ? thisPlayer.transform : null;
+			follow.target = isEnable ? thisPlayer.transform : null;
 		}
 		
 		UnityStandardAssets.ImageEffects.Grayscale gs = Camera.main.GetComponent<UnityStandardAssets.ImageEffects.Grayscale>();

@@ -19,7 +19,7 @@ public abstract class GameMode : MonoEnhance {
     protected Color crPlayer = Color.black;
     protected int currSkinIdx = 0;
     protected bool hasBegunPlay = false;
-    protected DateTime lastInterval;
+    protected DateTime roundStartTime;
 
     protected int begunPlayCount = 0;
     public List<SpawnPoint> AllSpawnPoss {
@@ -106,7 +106,7 @@ public abstract class GameMode : MonoEnhance {
 
         KilledAICount = 0;
         KilledAgentCount = 0;
-        lastInterval = DateTime.Now;
+        roundStartTime = DateTime.Now;
 
         TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, 5f);
     }

@@ -119,18 +119,19 @@ public class GameMode_Capture : GameMode {
         if (0 < InitialEnemiesNums)
         {
             // Random.Range(int,int) excludes the max, so equal bounds return that bound. With 4
-            // enemies: mnum = max(1, Range(1,1)) = 1, cnum = max(1, Range(1,2)) = 1, inum = 2.
-            int mnum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.1f), calcPercent(0.2f)));
-            int cnum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.2f), calcPercent(0.4f)));
-            int snum = (mnum + cnum);
+            // enemies: hardNum = max(1, Range(1,1)) = 1, middleNum = max(1, Range(1,2)) = 1,
+            // lowNum = 2.
+            int hardNum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.1f), calcPercent(0.2f)));
+            int middleNum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.2f), calcPercent(0.4f)));
+            int hardAndMiddleNum = (hardNum + middleNum);
             // Can be zero or negative when the floors of 1 exceed the total; doBotInitSpawn then
             // spawns no easy bots.
-            int inum = (InitialEnemiesNums - snum);
+            int lowNum = (InitialEnemiesNums - hardAndMiddleNum);
             // Team 1 is the player, so bot team IDs start at 2.
             currTeamID = 2;
-            this.doBotInitSpawn(mnum, (int)AIRobot.EAI_TYPE.VARY_HARD);
-            this.doBotInitSpawn(cnum, (int)AIRobot.EAI_TYPE.MIDDILE);
-            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.LOW);
+            this.doBotInitSpawn(hardNum, (int)AIRobot.EAI_TYPE.VARY_HARD);
+            this.doBotInitSpawn(middleNum, (int)AIRobot.EAI_TYPE.MIDDILE);
+            this.doBotInitSpawn(lowNum, (int)AIRobot.EAI_TYPE.LOW);
         }
 
         // This coroutine has no stop condition. Each InitBots call starts another one, which runs
@@ -314,11 +315,11 @@ public class GameMode_Capture : GameMode {
 
     protected void doBot_AdjustScore(AIRobot aRobot)
     {
-        int sinN = UnityEngine.Random.Range(0, 90);
-        float sinV = Mathf.Sin(sinN * Mathf.PI / 180f);
+        int angle = UnityEngine.Random.Range(0, 90);
+        float sine = Mathf.Sin(angle * Mathf.PI / 180f);
         // Sine of 0..89 degrees skews scores toward the top; at 0 degrees the score is 0. This
         // uses CurrentLevel before the upgrade loop runs.
-        float score = UnityEngine.Random.Range(200, 1000) * sinV;
+        float score = UnityEngine.Random.Range(200, 1000) * sine;
         aRobot.ScoreComp.SetCurrentScore((int)(score * aRobot.CurrentLevel * 5f), false);
     }
 
@@ -340,40 +341,40 @@ public class GameMode_Capture : GameMode {
 
     protected void doBot_AdjustStrength(AIRobot aRobot)
     {
-        int ranType = UnityEngine.Random.Range(0, 100);
+        int roll = UnityEngine.Random.Range(0, 100);
         // One 20% roll covers both branches. A very-hard bot at level 9+ can get both type 6 and a
         // type 7 or 8.
-        if (20 > ranType && aRobot.AiType == AIRobot.EAI_TYPE.VARY_HARD && 9 <= aRobot.CurrentLevel)
+        if (20 > roll && aRobot.AiType == AIRobot.EAI_TYPE.VARY_HARD && 9 <= aRobot.CurrentLevel)
         {
             aRobot.AddSoldier(6);
         }
 
-        if (20 > ranType && AIRobot.EAI_TYPE.MIDDILE <= aRobot.AiType && 9 <= aRobot.CurrentLevel)
+        if (20 > roll && AIRobot.EAI_TYPE.MIDDILE <= aRobot.AiType && 9 <= aRobot.CurrentLevel)
         {
-            ranType = UnityEngine.Random.Range(7, 9);
-            aRobot.AddSoldier(ranType);
+            int soldierType = UnityEngine.Random.Range(7, 9);
+            aRobot.AddSoldier(soldierType);
         }
     }
 
     protected int doBot_CalcAdjustLevel(AIRobot aRobot)
     {
         //當前等級
-        int mr = thisPlayer.CurrentLevel, newLevel = mr;
-        // Level scale: e is 1 up to player level 4, then mr/5+1. Player level 12 gives e = 3, so
-        // very-hard bots land at 18 or 21.
-        int e = (mr <= 3) ? 1 : ((mr / 5) + 1);
+        int playerLevel = thisPlayer.CurrentLevel, newLevel = playerLevel;
+        // Level scale: roundLevel is 1 up to player level 4, then playerLevel/5+1. Player level 12
+        // gives roundLevel = 3, so very-hard bots land at 18 or 21.
+        int roundLevel = (playerLevel <= 3) ? 1 : ((playerLevel / 5) + 1);
         switch (aRobot.AiType)
         {
             case AIRobot.EAI_TYPE.VARY_HARD:
-                newLevel = UnityEngine.Random.Range(6, 8) * e;
+                newLevel = UnityEngine.Random.Range(6, 8) * roundLevel;
                 break;
             case AIRobot.EAI_TYPE.MIDDILE:
-                newLevel = (mr <= 3) ? UnityEngine.Random.Range(1, mr + 1) : UnityEngine.Random.Range(3, 6) * e;
+                newLevel = (playerLevel <= 3) ? UnityEngine.Random.Range(1, playerLevel + 1) : UnityEngine.Random.Range(3, 6) * roundLevel;
                 break;
             default:
-                // Easy bots: Range(1,3)*e while e ≤ 2, otherwise 3..5 times (e-1). Player level 15
-                // gives e = 4 and 9..15.
-                newLevel = (e <= 2) ? UnityEngine.Random.Range(1, 3) * e : UnityEngine.Random.Range(3, 6) * (e - 1);
+                // Easy bots: Range(1,3)*roundLevel while roundLevel ≤ 2, otherwise 3..5 times
+                // (roundLevel-1). Player level 15 gives roundLevel = 4 and 9..15.
+                newLevel = (roundLevel <= 2) ? UnityEngine.Random.Range(1, 3) * roundLevel : UnityEngine.Random.Range(3, 6) * (roundLevel - 1);
                 break;
         }
 

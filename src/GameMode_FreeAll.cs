@@ -125,14 +125,14 @@ public class GameMode_FreeAll : GameMode {
 
         if (0 < InitialEnemiesNums)
         {
-            int mnum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.1f), calcPercent(0.2f)));
-            int cnum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.2f), calcPercent(0.4f)));
-            int snum = (mnum + cnum);
-            int inum = (InitialEnemiesNums - snum);
+            int hardNum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.1f), calcPercent(0.2f)));
+            int middleNum = Mathf.Max(1, UnityEngine.Random.Range(calcPercent(0.2f), calcPercent(0.4f)));
+            int hardAndMiddleNum = (hardNum + middleNum);
+            int lowNum = (InitialEnemiesNums - hardAndMiddleNum);
             currTeamID = 2;
-            this.doBotInitSpawn(mnum, (int)AIRobot.EAI_TYPE.VARY_HARD);
-            this.doBotInitSpawn(cnum, (int)AIRobot.EAI_TYPE.MIDDILE);
-            this.doBotInitSpawn(inum, (int)AIRobot.EAI_TYPE.LOW);
+            this.doBotInitSpawn(hardNum, (int)AIRobot.EAI_TYPE.VARY_HARD);
+            this.doBotInitSpawn(middleNum, (int)AIRobot.EAI_TYPE.MIDDILE);
+            this.doBotInitSpawn(lowNum, (int)AIRobot.EAI_TYPE.LOW);
         }
 
         StartCoroutine(this.doBotRespawn());
@@ -190,18 +190,18 @@ public class GameMode_FreeAll : GameMode {
         base.RestartPlayer(aiCtrl);
         if (null != aiCtrl && (!aiCtrl.IsNeutralControll && !aiCtrl.IsLocalControll))
         {
-            AIRobot aGoblin = aiCtrl as AIRobot;
-            if (null != aGoblin)
+            AIRobot aRobot = aiCtrl as AIRobot;
+            if (null != aRobot)
             {
                 // 0 selects nearest-based noticing when AINoticedNearest is set, otherwise 1.
                 int method = AINoticedNearest ? 0 : 1;
-                aGoblin.BuildNoticeds(method);
+                aRobot.BuildNoticeds(method);
 
                 //調整等級
-                doBot_AdjustLevel(aGoblin);
+                doBot_AdjustLevel(aRobot);
 
                 //調整AI
-                AIThinkHelper.Resetup_FreeAll(aGoblin.ThinkerPtr);
+                AIThinkHelper.Resetup_FreeAll(aRobot.ThinkerPtr);
             }
         }
     }
@@ -281,18 +281,18 @@ public class GameMode_FreeAll : GameMode {
 
             if (0 < RegenAIQueues.Count)
             {
-                // With 31, lowWaterBit is 12. A queue of 12 or more is drained down to 6.
-                int lowWaterBit = Mathf.FloorToInt(((float)MaxEnemiesNums) * 0.4f);
-                int highWaterBit = (RegenAIQueues.Count - 1);
+                // With 31, waterNum is 12. A queue of 12 or more is drained down to 6.
+                int waterNum = Mathf.FloorToInt(((float)MaxEnemiesNums) * 0.4f);
+                int waterBit = (RegenAIQueues.Count - 1);
 
                 //大於waterNum，每次數量壓到 waterNum*1/2
-                if (RegenAIQueues.Count >= lowWaterBit)
+                if (RegenAIQueues.Count >= waterNum)
                 {
-                    highWaterBit = lowWaterBit / 2;
+                    waterBit = waterNum / 2;
                 }
 
                 //最多重生到waterBit的數量
-                while (RegenAIQueues.Count > highWaterBit)
+                while (RegenAIQueues.Count > waterBit)
                 {
                     AIController aiCtrl = RegenAIQueues[0];
                     RegenAIQueues.RemoveAt(0);
@@ -325,9 +325,9 @@ public class GameMode_FreeAll : GameMode {
 
     protected void doBot_AdjustScore(AIRobot aRobot, int newLevel)
     {
-        int sinN = UnityEngine.Random.Range(0, 90);
-        float sinV = Mathf.Sin(sinN * Mathf.PI / 180f);
-        float score = UnityEngine.Random.Range(50, 300) * sinV;
+        int angle = UnityEngine.Random.Range(0, 90);
+        float sine = Mathf.Sin(angle * Mathf.PI / 180f);
+        float score = UnityEngine.Random.Range(50, 300) * sine;
         // Uses newLevel, not CurrentLevel, because the upgrade loop has not run yet.
         aRobot.ScoreComp.SetCurrentScore((int)(score * newLevel * 5f), false);
     }
@@ -353,18 +353,18 @@ public class GameMode_FreeAll : GameMode {
     protected int doBot_CalcAdjustLevel(AIRobot aRobot)
     {
         //當前等級
-        int mr = thisPlayer.CurrentLevel, newLevel = mr;
-        int e = (mr <= 3) ? 1 : ((mr / 5) + 1);
+        int playerLevel = thisPlayer.CurrentLevel, newLevel = playerLevel;
+        int roundLevel = (playerLevel <= 3) ? 1 : ((playerLevel / 5) + 1);
         switch (aRobot.AiType)
         {
             case AIRobot.EAI_TYPE.VARY_HARD:
-                newLevel = UnityEngine.Random.Range(6, 8) * e;
+                newLevel = UnityEngine.Random.Range(6, 8) * roundLevel;
                 break;
             case AIRobot.EAI_TYPE.MIDDILE:
-                newLevel = (mr <= 3) ? UnityEngine.Random.Range(1, mr + 1) : UnityEngine.Random.Range(3, 6) * e;
+                newLevel = (playerLevel <= 3) ? UnityEngine.Random.Range(1, playerLevel + 1) : UnityEngine.Random.Range(3, 6) * roundLevel;
                 break;
             default:
-                newLevel = (e <= 2) ? UnityEngine.Random.Range(1, 3) * e : UnityEngine.Random.Range(3, 6) * (e - 1);
+                newLevel = (roundLevel <= 2) ? UnityEngine.Random.Range(1, 3) * roundLevel : UnityEngine.Random.Range(3, 6) * (roundLevel - 1);
                 break;
         }
 

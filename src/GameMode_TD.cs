@@ -188,21 +188,21 @@ public class GameMode_TD : GameMode
 	protected void doSpawnAction(int currWave)
 	{
 		// Team 0 spawns gray attackers.
-		AIController aiNF			= doBotSpawn(0, false);
-		if (null != aiNF)
+		AIController waveBot		= doBotSpawn(0, false);
+		if (null != waveBot)
 		{
-			aiNF.TeamColor			= Color.gray;
-			AllControllers.Add(aiNF);
-			RestartPlayer(aiNF);
+			waveBot.TeamColor		= Color.gray;
+			AllControllers.Add(waveBot);
+			RestartPlayer(waveBot);
 			// Wave n adds n extra soldiers, so wave 0 has only its starting troop.
 			for (int i = 0; i < currWave; ++i)
 			{
-				aiNF.AddSoldier(0);
+				waveBot.AddSoldier(0);
 			}
 
 			// Attacks toward x = 0 while keeping its own height.
-			Vector3 newDst			= new Vector3(0, aiNF.Location.y, 0); 
-			aiNF.AttackToDestination(newDst);
+			Vector3 newDst			= new Vector3(0, waveBot.Location.y, 0); 
+			waveBot.AttackToDestination(newDst);
 		}
 	}
 	//
@@ -228,9 +228,9 @@ public class GameMode_TD : GameMode
         // Score is random times sin of a random angle; e.g. 200 * sin 30° = 100 at level 4 gives
         // 100 * 4 * 5 = 2000.
         int angle                   = UnityEngine.Random.Range(0, 90);
-        float fVal                  = Mathf.Sin(angle * Mathf.PI / 180.0f);
-        float newVal                = UnityEngine.Random.Range(50, 300) * fVal;
-        aRobot.ScoreComp.SetCurrentScore((int)(newVal * newLevel * 5.0f), false);
+        float sine                  = Mathf.Sin(angle * Mathf.PI / 180.0f);
+        float score                 = UnityEngine.Random.Range(50, 300) * sine;
+        aRobot.ScoreComp.SetCurrentScore((int)(score * newLevel * 5.0f), false);
 	}
 	
 	protected void doBot_AdjustTroops(AIRobot aRobot, int newLevel)

@@ -43,10 +43,10 @@ public class GameMode_Tutorial : GameMode
 	//
 	public override void InitBots()
 	{
-		AINeutral[] aNeutronArray 	= UnityEngine.Object.FindObjectsOfType<AINeutral>();
-		foreach (AINeutral aiNT in aNeutronArray)
+		AINeutral[] allNeutrals 	= UnityEngine.Object.FindObjectsOfType<AINeutral>();
+		foreach (AINeutral neutral in allNeutrals)
 		{
-            aiNT.Respawn();
+            neutral.Respawn();
 		}
 	}
 	//
