@@ -222,14 +222,12 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport>
         if (!isInit)
             return;
 
-        string map = currMap;
-
         System.Collections.Generic.Dictionary<string, string> attributes = new System.Collections.Generic.Dictionary<string, string>();
         attributes.Add("Level", String.Empty + playLevel);
         attributes.Add("KilledCount", String.Empty + KilledCount);
         attributes.Add("KilledAICount", String.Empty + KilledAICount);
 
-        Umeng.Analytics.Event(map, attributes);
+        Umeng.Analytics.Event(currMap, attributes);
     }
 
     /// <summary>
@@ -268,11 +266,9 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport>
     /// <returns>相对本地时间1970-01-01 00:00:00的秒数</returns>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
         // The epoch is taken as local midnight, so the result counts seconds from local
         // 1970-01-01. For example, local midnight on 1970-01-02 gives 86400.
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult = (time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
 }

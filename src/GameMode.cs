@@ -121,13 +121,12 @@ public abstract class GameMode : MonoEnhance {
         if (!aiCtrl.IsNeutralControll)
         {
             //從新設定座標
-            SpawnPoint resSpawnPos = null;
-            resSpawnPos = getSpawnPoint(aiCtrl.TeamID, aiCtrl.IsLocalControll);
+            SpawnPoint spawnPoint = getSpawnPoint(aiCtrl.TeamID, aiCtrl.IsLocalControll);
 
             // With no spawn point found, the controller respawns wherever it already is.
-            if (null != resSpawnPos)
+            if (null != spawnPoint)
             {
-                aiCtrl.Location = resSpawnPos.GetSpawnPos();
+                aiCtrl.Location = spawnPoint.GetSpawnPos();
             }
         }
 

@@ -66,7 +66,7 @@ public class GameMode_Capture : GameMode {
 
     protected void respawnAllBarracks()
     {
-        ABarrack[] barracks = FindObjectsOfType<ABarrack>() as ABarrack[];
+        ABarrack[] barracks = FindObjectsOfType<ABarrack>();
         foreach (ABarrack b in barracks)
         {
             b.Respawn();
@@ -108,7 +108,7 @@ public class GameMode_Capture : GameMode {
     protected int calcPercent(float aV)
     {
         // Rounds up. With InitialEnemiesNums 4: 0.1 gives 1, 0.2 gives 1, 0.4 gives 2.
-        return Mathf.CeilToInt((float)InitialEnemiesNums * aV);
+        return Mathf.CeilToInt(InitialEnemiesNums * aV);
     }
 
     public override void InitBots()
@@ -274,7 +274,7 @@ public class GameMode_Capture : GameMode {
             {
                 // With MaxEnemiesNums 31, waterNum is 15. A queue of 15 or more is drained down to
                 // 7; a smaller queue releases one bot per tick (down to Count-1).
-                int waterNum = Mathf.FloorToInt(((float)MaxEnemiesNums) * 0.5f);
+                int waterNum = Mathf.FloorToInt(MaxEnemiesNums * 0.5f);
                 int waterBit = (RegenAIQueues.Count - 1);
 
                 //大於waterNum，每次數量壓到 waterNum*1/2

@@ -63,7 +63,7 @@ public class GameMode_FreeAll : GameMode {
 
     protected void respawnAllBarracks()
     {
-        ABarrack[] barracks = FindObjectsOfType<ABarrack>() as ABarrack[];
+        ABarrack[] barracks = FindObjectsOfType<ABarrack>();
         foreach (ABarrack b in barracks)
         {
             b.Respawn();
@@ -106,12 +106,12 @@ public class GameMode_FreeAll : GameMode {
 
     protected int calcPercent(float aV)
     {
-        return Mathf.CeilToInt((float)InitialEnemiesNums * aV);
+        return Mathf.CeilToInt(InitialEnemiesNums * aV);
     }
 
     protected void doInitNeutralBots()
     {
-        AINeutral[] allNeutrals = FindObjectsOfType<AINeutral>() as AINeutral[];
+        AINeutral[] allNeutrals = FindObjectsOfType<AINeutral>();
         foreach(AINeutral n in allNeutrals)
         {
             n.Respawn();
@@ -282,7 +282,7 @@ public class GameMode_FreeAll : GameMode {
             if (0 < RegenAIQueues.Count)
             {
                 // With 31, waterNum is 12. A queue of 12 or more is drained down to 6.
-                int waterNum = Mathf.FloorToInt(((float)MaxEnemiesNums) * 0.4f);
+                int waterNum = Mathf.FloorToInt(MaxEnemiesNums * 0.4f);
                 int waterBit = (RegenAIQueues.Count - 1);
 
                 //大於waterNum，每次數量壓到 waterNum*1/2
