@@ -108,7 +108,7 @@ public abstract class GameMode : MonoEnhance {
         KilledAgentCount = 0;
         roundStartTime = DateTime.Now;
 
-        TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, 5f);
+        TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, GlobalConst.CAMERA_MIN_SIZE);
     }
     public virtual void OverGame()
     {

@@ -55,7 +55,7 @@ public class GameMode_Capture : GameMode {
 
         // Index 0 is the player colour; indexes 1..MaxEnemiesNums are AI colours. getSkinColor
         // maps team ID 1 to index 0.
-        crPlayer = randomSkinColor(1, true);
+        crPlayer = randomSkinColor(GlobalConst.TEAM_PLAYER, true);
         allSkinColors.Add(crPlayer);
 
         for (int i=0; i<MaxEnemiesNums; ++i)
@@ -89,7 +89,7 @@ public class GameMode_Capture : GameMode {
             Destroy(thisPlayer.gameObject);
         }
 
-        AIController aiCtrl = doBotSpawn(1, true);
+        AIController aiCtrl = doBotSpawn(GlobalConst.TEAM_PLAYER, true);
         if (null != aiCtrl) {
             // If the player prefab lacks AIPlayer, thisPlayer becomes null and later level maths
             // will fail.
@@ -144,7 +144,7 @@ public class GameMode_Capture : GameMode {
         if (!NeedRandomPos)
         {
             // Team IDs below 1 fall back to team 1's point.
-            teamID = Mathf.Max(teamID, 1);
+            teamID = Mathf.Max(teamID, GlobalConst.TEAM_PLAYER);
             foreach (SpawnPoint sp in AllSpawnPoss)
             {
                 if (sp.TeamID == teamID)
@@ -379,7 +379,7 @@ public class GameMode_Capture : GameMode {
         }
 
         //限制等級，不超過某個範圍
-        newLevel = Mathf.Min(newLevel, 25);
+        newLevel = Mathf.Min(newLevel, GlobalConst.MAX_LEVELS);
         return newLevel;
     }
 }

@@ -52,7 +52,7 @@ public class GameMode_FreeAll : GameMode {
     {
         allSkinColors = new List<Color>();
 
-        crPlayer = randomSkinColor(1, true);
+        crPlayer = randomSkinColor(GlobalConst.TEAM_PLAYER, true);
         allSkinColors.Add(crPlayer);
 
         for (int i = 0; i < MaxEnemiesNums; ++i)
@@ -89,7 +89,7 @@ public class GameMode_FreeAll : GameMode {
             Destroy(thisPlayer.gameObject);
         }
 
-        AIController aiCtrl = doBotSpawn(1, true);
+        AIController aiCtrl = doBotSpawn(GlobalConst.TEAM_PLAYER, true);
         if (null != aiCtrl)
         {
             thisPlayer = aiCtrl as AIPlayer;
@@ -142,7 +142,7 @@ public class GameMode_FreeAll : GameMode {
     {
         if (!NeedRandomPos)
         {
-            teamID = Mathf.Max(teamID, 1);
+            teamID = Mathf.Max(teamID, GlobalConst.TEAM_PLAYER);
             foreach (SpawnPoint sp in AllSpawnPoss)
             {
                 if (sp.TeamID == teamID)
@@ -368,8 +368,8 @@ public class GameMode_FreeAll : GameMode {
                 break;
         }
 
-        // Unlike Capture there is no cap at 25, so high player levels give very-hard bots well
-        // above it.
+        // Unlike Capture there is no cap at GlobalConst.MAX_LEVELS, so high player levels give
+        // very-hard bots well above it.
         return newLevel;
     }
 }

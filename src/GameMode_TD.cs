@@ -56,7 +56,7 @@ public class GameMode_TD : GameMode
 		}
 		
 		// Team 1 is the player team; the new player replaces the destroyed one.
-		AIController aiPlayer 					= doBotSpawn(1, true);
+		AIController aiPlayer 					= doBotSpawn(GlobalConst.TEAM_PLAYER, true);
 		if (null != aiPlayer)
 		{
 			thisPlayer 							= aiPlayer as AIPlayer;

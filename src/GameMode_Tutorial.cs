@@ -23,7 +23,7 @@ public class GameMode_Tutorial : GameMode
 			Destroy(thisPlayer.gameObject);
 		}
 
-		AIController aiPlayer 		= doBotSpawn(1, true);
+		AIController aiPlayer 		= doBotSpawn(GlobalConst.TEAM_PLAYER, true);
 		if (null != aiPlayer)
 		{
 			thisPlayer 				= aiPlayer as AIPlayer;
