@@ -78,8 +78,8 @@ public class DataTable : Singleton<DataTable>
         if (null != sAllName)
         {
             int Total = sAllName.Length;
-            // Int Random.Range excludes its max, so the start is in 0..Total-2. Split always
-            // returns at least one element, so Total is never 0.
+            // Int Random.Range excludes its max, so the start is in 0..Total-2. Empty entries are
+            // removed, so an empty table gives Total 0.
             if (-1 == sIndexName)
                 sIndexName = UnityEngine.Random.Range(0, Total - 1);
 

@@ -266,8 +266,8 @@ public class GameAnalyticsReport : Singleton<GameAnalyticsReport>
     /// <returns>相对本地时间1970-01-01 00:00:00的秒数</returns>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        // The epoch is taken as local midnight, so the result counts seconds from local
-        // 1970-01-01. For example, local midnight on 1970-01-02 gives 86400.
+        // startTime is the UTC epoch in local time, so for a local time the result is a Unix
+        // timestamp: seconds since 1970-01-01 00:00 UTC.
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
         return (time - startTime).TotalSeconds;
     }

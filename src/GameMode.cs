@@ -64,8 +64,8 @@ public abstract class GameMode : MonoEnhance {
     public virtual void InitGame()
     {
         AllSpawnPoss = new List<SpawnPoint>();
-        // Scene order from FindObjectsOfType is not relied on; subclasses shuffle this list before
-        // use.
+        // Kept in FindObjectsOfType scene order. Capture and FreeAll shuffle this list; TD and
+        // Tutorial use it in scene order.
         SpawnPoint[] tmpSpawnPos = FindObjectsOfType<SpawnPoint>();
         foreach(SpawnPoint sp in tmpSpawnPos)
         {

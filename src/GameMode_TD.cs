@@ -145,7 +145,7 @@ public class GameMode_TD : GameMode
 			AIRobot aiRobot								= aiCtrl as AIRobot;
 			if (null != aiRobot)
 			{
-				// Argument 0 is passed before the level adjustment.
+				// 0 keeps the barracks in scene order instead of shuffling them.
 				aiRobot.BuildNoticeds(0);
 				
 				doBot_AdjustLevel(aiRobot);
@@ -175,8 +175,8 @@ public class GameMode_TD : GameMode
 		yield return new WaitForSeconds(3.0f);
 
 		int currWave				= 0;
-		// At most 70 waves; the gap grows from 11 to 15 seconds then repeats, e.g. after wave 4 it
-		// is 10 + 5 % 5 = 10.
+		// At most 70 waves; the gap after each wave cycles 11, 12, 13, 14, 10 seconds, e.g. after
+		// wave 4 it is 10 + 5 % 5 = 10.
 		while (currWave < 70)
 		{
 			doSpawnAction(currWave++);
@@ -206,9 +206,9 @@ public class GameMode_TD : GameMode
 		}
 	}
 	//
-	// Constants
+	// Bot Adjustment
 	//
-#region Constants
+#region Bot Adjustment
 	protected void doBot_AdjustLevel(AIRobot aRobot)
 	{
 		int newLevel				= doBot_CalcAdjustLevel(aRobot);
@@ -291,5 +291,5 @@ public class GameMode_TD : GameMode
 		}
 		return 					newLevel;
 	}
-#endregion Constants
+#endregion Bot Adjustment
 }
