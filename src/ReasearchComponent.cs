@@ -96,9 +96,9 @@ public class ReasearchComponent : MonoEnhance {
 			// Increments on the enum offset from TROOPS_UPPER_LIMIT: from 25, LIMIT15 at offset 1
 			// gives 25+10+5=40, capped at 100.
 			int addUpgrade = ((int)eRU - typeID) * 5;	// 一次最大加成 -> SLG_AI.xlsx
-			float tempRating = allCachedValue[typeID] + TROOPS_FACTOR + addUpgrade;
-			tempRating = Mathf.Min(tempRating, TROOPS_UPPER_LIMIT);
-			allCachedValue[typeID] = tempRating;
+			float troopsLimit = allCachedValue[typeID] + TROOPS_FACTOR + addUpgrade;
+			troopsLimit = Mathf.Min(troopsLimit, TROOPS_UPPER_LIMIT);
+			allCachedValue[typeID] = troopsLimit;
 			break;
 		// 鷹眼
 		case EREASEARCH_UPGRADE.EYE_VIEW:

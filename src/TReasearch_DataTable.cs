@@ -12,7 +12,7 @@ public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
     public List<TReasearch_TPercents> PercentsTable = new List<TReasearch_TPercents>();
 
     char _separator = ',';
-    char _separator1 = '|';
+    char _listSeparator = '|';
 
     public TReasearch_DataTable() { }
 
@@ -43,35 +43,35 @@ public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
                 continue;
             }
 
-            TReasearch_TPropertys table = new TReasearch_TPropertys();
+            TReasearch_TPropertys row = new TReasearch_TPropertys();
 
             // Columns are ID, Count, Firsted, LevelUnlocked, NextUnlocked, ICON, Name; a line with
             // fewer than seven fields throws.
-            string[] itemObjs = strLine.Split(new char[] {_separator});
+            string[] fields = strLine.Split(new char[] {_separator});
             
-            table.ID = Convert.ToInt32(itemObjs[0]);
-            table.Count = Convert.ToInt32(itemObjs[1]);
-            table.Firsted = Convert.ToInt32(itemObjs[2]);
-            table.LevelUnlocked = Convert.ToInt32(itemObjs[3]);
+            row.ID = Convert.ToInt32(fields[0]);
+            row.Count = Convert.ToInt32(fields[1]);
+            row.Firsted = Convert.ToInt32(fields[2]);
+            row.LevelUnlocked = Convert.ToInt32(fields[3]);
 
-            table.NextUnlocked = null;
-            if (0 < itemObjs[4].Length)
+            row.NextUnlocked = null;
+            if (0 < fields[4].Length)
             {
                 // NextUnlocked holds IDs joined by '|', e.g. "12|14" becomes {12, 14}; an empty
                 // field leaves it null.
-                string[] nextUnlockeds = itemObjs[4].Split(new char[] { _separator1 });
-                table.NextUnlocked = new int[nextUnlockeds.Length];
+                string[] nextUnlockeds = fields[4].Split(new char[] { _listSeparator });
+                row.NextUnlocked = new int[nextUnlockeds.Length];
                 for (int k = 0; k < nextUnlockeds.Length; k++)
                 {
-                    table.NextUnlocked[k] = Convert.ToInt32(nextUnlockeds[k]);
+                    row.NextUnlocked[k] = Convert.ToInt32(nextUnlockeds[k]);
                 }
             }
 
-            table.ICON = itemObjs[5];
-            table.Name = itemObjs[6];
+            row.ICON = fields[5];
+            row.Name = fields[6];
 
             // A duplicate ID throws on Add and stops parsing the rest of the file.
-            PropsTable.Add(table.ID, table);
+            PropsTable.Add(row.ID, row);
         }
     }
 
@@ -102,23 +102,23 @@ public class TReasearch_DataTable : Singleton<TReasearch_DataTable>
                 continue;
             }
 
-            TReasearch_TPercents table = new TReasearch_TPercents();
+            TReasearch_TPercents row = new TReasearch_TPercents();
 
-            string[] itemObjs = strLine.Split(new char[] { _separator });
+            string[] fields = strLine.Split(new char[] { _separator });
 
-            table.Level = Convert.ToInt32(itemObjs[0]);
+            row.Level = Convert.ToInt32(fields[0]);
 
-            table.Percents = new List<int>();
-            if (0 < itemObjs[1].Length)
+            row.Percents = new List<int>();
+            if (0 < fields[1].Length)
             {
-                string[] percentStrings = itemObjs[1].Split(new char[] { _separator1 });
+                string[] percentStrings = fields[1].Split(new char[] { _listSeparator });
                 for(int k = 0; k < percentStrings.Length; k++)
                 {
-                    table.Percents.Add(Convert.ToInt32(percentStrings[k]));
+                    row.Percents.Add(Convert.ToInt32(percentStrings[k]));
                 }
             }
 
-            PercentsTable.Add(table);
+            PercentsTable.Add(row);
         }
     }
 

@@ -21,17 +21,17 @@ public class TReasearch_Modifier
     /// </summary>
     public void UnlockUseLevel(int Level)
     {
-        int _v_Level = Level;
-        _v_Level = Mathf.Min(_v_Level, 25);
-        if (AllLevelUnlocked[_v_Level] != null)
+        int slot = Level;
+        slot = Mathf.Min(slot, 25);
+        if (AllLevelUnlocked[slot] != null)
         {
-            for (int i = 0; i < AllLevelUnlocked[_v_Level].Count; i++)
+            for (int i = 0; i < AllLevelUnlocked[slot].Count; i++)
             {
-                AllUpProps.Add(AllLevelUnlocked[_v_Level][i]);
+                AllUpProps.Add(AllLevelUnlocked[slot][i]);
             }
 
-            AllLevelUnlocked[_v_Level].Clear();
-            AllLevelUnlocked[_v_Level] = null;
+            AllLevelUnlocked[slot].Clear();
+            AllLevelUnlocked[slot] = null;
         }
     }
 
@@ -123,47 +123,47 @@ public class TReasearch_Modifier
         Dictionary<int, TReasearch_TPropertys> _all = Singleton<TReasearch_DataTable>.Instance.PropsTable;
         foreach (KeyValuePair<int, TReasearch_TPropertys> val in _all)
         {
-            TReasearch_TPropertys table = new TReasearch_TPropertys();
+            TReasearch_TPropertys copy = new TReasearch_TPropertys();
 
-            table.ID = val.Value.ID;
-            table.Count = val.Value.Count;
+            copy.ID = val.Value.ID;
+            copy.Count = val.Value.Count;
 
-            table.Firsted = val.Value.Firsted;
+            copy.Firsted = val.Value.Firsted;
             // Upgrades with a positive Firsted are open from the start.
-            if (0 < table.Firsted)
+            if (0 < copy.Firsted)
             {
-                AllUpProps.Add(table.ID);
+                AllUpProps.Add(copy.ID);
             }
 
-            table.LevelUnlocked = val.Value.LevelUnlocked;
-            if (0 < table.LevelUnlocked)
+            copy.LevelUnlocked = val.Value.LevelUnlocked;
+            if (0 < copy.LevelUnlocked)
             {
-                int _v_level = Mathf.Min(table.LevelUnlocked, 25);
-                if (AllLevelUnlocked[_v_level] == null)
+                int slot = Mathf.Min(copy.LevelUnlocked, 25);
+                if (AllLevelUnlocked[slot] == null)
                 {
-                    AllLevelUnlocked[_v_level] = new List<int>();
+                    AllLevelUnlocked[slot] = new List<int>();
                 }
 
-                if (!AllLevelUnlocked[_v_level].Contains(table.ID))
+                if (!AllLevelUnlocked[slot].Contains(copy.ID))
                 {
-                    AllLevelUnlocked[_v_level].Add(table.ID);
+                    AllLevelUnlocked[slot].Add(copy.ID);
                 }
             }
 
-            table.NextUnlocked = null;
+            copy.NextUnlocked = null;
             if (val.Value.NextUnlocked != null)
             {
-                table.NextUnlocked = new int[val.Value.NextUnlocked.Length];
-                for (int i = 0; i < table.NextUnlocked.Length; i++)
-                    table.NextUnlocked[i] = val.Value.NextUnlocked[i];
+                copy.NextUnlocked = new int[val.Value.NextUnlocked.Length];
+                for (int i = 0; i < copy.NextUnlocked.Length; i++)
+                    copy.NextUnlocked[i] = val.Value.NextUnlocked[i];
             }
 
-            table.MakeUnitID = val.Value.MakeUnitID;
-            table.MakeUnitNums = val.Value.MakeUnitNums;
+            copy.MakeUnitID = val.Value.MakeUnitID;
+            copy.MakeUnitNums = val.Value.MakeUnitNums;
 
-            table.ICON = val.Value.ICON;
+            copy.ICON = val.Value.ICON;
 
-            AllProps.Add(table.ID, table);
+            AllProps.Add(copy.ID, copy);
         }
 
         if (bShouldConstraint)

@@ -13,7 +13,7 @@ public class TTrade_DataTable : Singleton<TTrade_DataTable>
     public List<TTrade_TRatings> RatingsTable = new List<TTrade_TRatings>();
 
     private char _separator = ',';
-    private char _separator1 = '|';
+    private char _listSeparator = '|';
 
     /// <summary>
     /// Skips the first line as a header, then reads one comma-separated row per line; a missing
@@ -66,29 +66,29 @@ public class TTrade_DataTable : Singleton<TTrade_DataTable>
         {
             return;
         }
-        string[] proArr;
+        string[] ratingLines;
         using (var sr = new StreamReader(new MemoryStream(dataAsset.bytes)))
         {
             string txtContent = sr.ReadToEnd();
-            proArr = txtContent.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
+            ratingLines = txtContent.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         }
         RatingsTable.Clear();
-        for (int i = 0; i < proArr.Length; i++)
+        for (int i = 0; i < ratingLines.Length; i++)
         {
-            string propLine = proArr[i];
-            if (string.IsNullOrEmpty(propLine))
+            string ratingLine = ratingLines[i];
+            if (string.IsNullOrEmpty(ratingLine))
             {
                 continue;
             }
             TTrade_TRatings ratingEntry = new TTrade_TRatings();
-            string[] valueList = propLine.Split(_separator);
+            string[] valueList = ratingLine.Split(_separator);
             ratingEntry.Rating = System.Convert.ToInt32(valueList[0]);
             ratingEntry.Percents = new List<int>();
             // The second field is a pipe-separated percent list, for example "10|20|30" gives
             // three entries; an empty field gives an empty list.
             if (0 < valueList[1].Length)
             {
-                string[] valueArr = valueList[1].Split(_separator1);
+                string[] valueArr = valueList[1].Split(_listSeparator);
                 for (int k = 0; k < valueArr.Length; ++k)
                 {
                     ratingEntry.Percents.Add(System.Convert.ToInt32(valueArr[k]));

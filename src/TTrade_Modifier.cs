@@ -64,13 +64,13 @@ public class TTrade_Modifier
         AllPercents = new List<int>();
 
         var sourceData = Singleton<TTrade_DataTable>.Instance.PropsTable;
-        foreach (var i in sourceData)
+        foreach (var pair in sourceData)
         {
             TTrade_TPropertys prop = new TTrade_TPropertys();
-            prop.ID = i.Value.ID;
-            prop.MakeUnitID=i.Value.MakeUnitID;
-            prop.MakeUnitNums=i.Value.MakeUnitNums;
-            prop.ICON=i.Value.ICON;
+            prop.ID = pair.Value.ID;
+            prop.MakeUnitID=pair.Value.MakeUnitID;
+            prop.MakeUnitNums=pair.Value.MakeUnitNums;
+            prop.ICON=pair.Value.ICON;
             AllProps.Add(prop.ID,prop);
         }
         ApplyShuffle(0);

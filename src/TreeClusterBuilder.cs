@@ -71,7 +71,7 @@ public class TreeClusterBuilder : MonoBehaviour {
 		int boundW = (int)(WorldTrans.localScale.x * 0.5f);
 		int boundH = (int)(WorldTrans.localScale.z * 0.5f);
 		float px = WorldTrans.position.x;
-		float py = WorldTrans.position.z;
+		float pz = WorldTrans.position.z;
 		// Border rows use a fixed 1-unit step; a SpawnSpan of zero or less would never end the
 		// loop.
 		float span = (isBorder)? 1.0f : SpawnSpan;
@@ -79,7 +79,7 @@ public class TreeClusterBuilder : MonoBehaviour {
 		{
 			for(float width = -boundW; width <= boundW; width += span)
 			{
-				allVectors.Add(new Vector3(px + width, 0, py + height));
+				allVectors.Add(new Vector3(px + width, 0, pz + height));
 			}
 		}
 		if(!isBorder)
@@ -167,9 +167,9 @@ public class TreeClusterBuilder : MonoBehaviour {
 	}
 	
 	//------------------------------------------------------------------------
-	void spawnOneUnit(float x, float y, bool addNumber = true)
+	void spawnOneUnit(float x, float z, bool addNumber = true)
 	{
-		Vector3 spawnPosition = new Vector3(x, 0, y);
+		Vector3 spawnPosition = new Vector3(x, 0, z);
 		if(addNumber)
 		{
 			// Border tiles stay on the grid and don't count toward the cap.
