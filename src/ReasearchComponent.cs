@@ -106,7 +106,7 @@ public class ReasearchComponent : MonoEnhance {
 			// 攝像機鏡頭補正
 			if (!Controller.IsLocalControll) break;		// a robot's research leaves the player's camera
 			float finalTargetOrthographicSize = Camera.main.orthographicSize;
-			TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, finalTargetOrthographicSize + 0.5f);			
+			TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, finalTargetOrthographicSize + GlobalConst.CAMERA_INCREASE_SIZE);			
 			break;
 		// 武鬥精神
 		case EREASEARCH_UPGRADE.EXPER_GAINUP:

@@ -22,7 +22,7 @@ public class TReasearch_Modifier
     public void UnlockUseLevel(int Level)
     {
         int slot = Level;
-        slot = Mathf.Min(slot, 25);
+        slot = Mathf.Min(slot, GlobalConst.MAX_LEVELS);
         if (AllLevelUnlocked[slot] != null)
         {
             for (int i = 0; i < AllLevelUnlocked[slot].Count; i++)
@@ -77,10 +77,10 @@ public class TReasearch_Modifier
             {
                 if (1 <= UnityEngine.Random.Range(0, 2))
                 {
-                    int _id = 10;
+                    int _id = (int)EREASEARCH_UPGRADE.TROOPS_UPPER_LIMIT;
                     if (0 < AllProps[_id].Count)
                     {
-                        for (int i = 0; i < 3; i++)
+                        for (int i = 0; i < GlobalConst.MAX_REASEARCH; i++)
                         {
                             if (AllUplvlMap[i] < 100)
                             {
@@ -100,10 +100,10 @@ public class TReasearch_Modifier
     public void ApplyShuffle()
     {
         MathUtility.RandomShuffle<int>(ref AllUpProps);
-        int show = Mathf.Min(AllUpProps.Count, 3);
+        int show = Mathf.Min(AllUpProps.Count, GlobalConst.MAX_REASEARCH);
         for (int i = 0; i < show; i++)
             AllUplvlMap[i] = AllUpProps[i];
-        for (int i = show; i < 3; i++)
+        for (int i = show; i < GlobalConst.MAX_REASEARCH; i++)
             AllUplvlMap[i] = -1;
     }
 
@@ -115,9 +115,9 @@ public class TReasearch_Modifier
     {
         AllProps = new Dictionary<int, TReasearch_TPropertys>();
         // 26 slots cover levels 0 to 25; higher unlock levels are clamped to 25.
-        AllLevelUnlocked = new List<int>[26];
+        AllLevelUnlocked = new List<int>[GlobalConst.MAX_LEVELS + 1];
 
-        AllUplvlMap = new int[3];
+        AllUplvlMap = new int[GlobalConst.MAX_REASEARCH];
         AllUpProps = new List<int>();
 
         Dictionary<int, TReasearch_TPropertys> _all = Singleton<TReasearch_DataTable>.Instance.PropsTable;
@@ -138,7 +138,7 @@ public class TReasearch_Modifier
             copy.LevelUnlocked = val.Value.LevelUnlocked;
             if (0 < copy.LevelUnlocked)
             {
-                int slot = Mathf.Min(copy.LevelUnlocked, 25);
+                int slot = Mathf.Min(copy.LevelUnlocked, GlobalConst.MAX_LEVELS);
                 if (AllLevelUnlocked[slot] == null)
                 {
                     AllLevelUnlocked[slot] = new List<int>();

@@ -41,9 +41,9 @@ public class TTrade_Modifier
         }
         // Needs more than three entries; each pick removes every copy of the chosen value so the
         // results differ, and slots past the last distinct value keep their earlier pick.
-        if (3 < AllPercents.Count)
+        if (GlobalConst.MAX_TRADE < AllPercents.Count)
         {
-            for (var i = 0; i < 3 && 0 < AllPercents.Count; ++i)
+            for (var i = 0; i < GlobalConst.MAX_TRADE && 0 < AllPercents.Count; ++i)
             {
                 MathUtility.RandomShuffle(ref AllPercents);
                 var ratVal = AllPercents[0];
@@ -59,7 +59,7 @@ public class TTrade_Modifier
     public void BuildAllPropertys()
     {
         AllProps = new Dictionary<int, TTrade_TPropertys>();
-        AllUplvlMap = new int[3];
+        AllUplvlMap = new int[GlobalConst.MAX_TRADE];
         AllBaseProps = new List<int>();
         AllPercents = new List<int>();
 

@@ -307,7 +307,7 @@ public class Trigger_DetectForces : MonoEnhance
 					lerpFactor += 0.25f;
 					InfluenceImage1.color = Color.Lerp(backColor, tCR, lerpFactor);
 					
-					yield return new WaitForSeconds(0.05f);
+					yield return new WaitForSeconds(GlobalConst.LERP_COLOR_TIME);
 				}
 				while(lerpFactor < 1);
 			}
@@ -322,7 +322,7 @@ public class Trigger_DetectForces : MonoEnhance
 					lerpFactor += 0.25f;
 					InfluenceImage0.color = Color.Lerp(backColor, Color.gray, lerpFactor);
 				
-					yield return new WaitForSeconds(0.05f);
+					yield return new WaitForSeconds(GlobalConst.LERP_COLOR_TIME);
 				}
 				while(lerpFactor < 1);
 			}
@@ -367,7 +367,7 @@ public class Trigger_DetectForces : MonoEnhance
 				lerpFactor += 0.25f;
 				InfluenceImage0.color = Color.Lerp(backColor, needCR, lerpFactor);
 				
-				yield return new WaitForSeconds(0.05f);
+				yield return new WaitForSeconds(GlobalConst.LERP_COLOR_TIME);
 			}
 			while(lerpFactor < 1);
 		}

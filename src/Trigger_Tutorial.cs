@@ -17,7 +17,7 @@ public class Trigger_Tutorial : MonoBehaviour
 	private void OnTriggerEnter(Collider collider)
     {
 		AAgent aAgent = collider.GetComponent<AAgent>();
-		if(null != aAgent && aAgent.IsAlive && aAgent.IsSameTeam(1))
+		if(null != aAgent && aAgent.IsAlive && aAgent.IsSameTeam(GlobalConst.TEAM_PLAYER))
 		{
 			// Tuto_GO must be assigned; only the next hint and the game mode are optional.
 			Tuto_GO.SetActive(false);
