@@ -105,8 +105,7 @@ public class ReasearchComponent : MonoEnhance {
 			allCachedValue[(int)eRU] += (float)50/100;		// 0.5f
 			// 攝像機鏡頭補正
 			if (!Controller.IsLocalControll) break;		// a robot's research leaves the player's camera
-			float finalTargetOrthographicSize = Camera.main.orthographicSize;
-			TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, finalTargetOrthographicSize + GlobalConst.CAMERA_INCREASE_SIZE);			
+			TweenOrthoSize.Begin(Camera.main.gameObject, 0.5f, Camera.main.orthographicSize + GlobalConst.CAMERA_INCREASE_SIZE);			
 			break;
 		// 武鬥精神
 		case EREASEARCH_UPGRADE.EXPER_GAINUP:
@@ -171,7 +170,7 @@ public class ReasearchComponent : MonoEnhance {
 		// 覺醒成為火焰兵
 		case EREASEARCH_UPGRADE.FIREBAT_CHANCE:
 			// FIREBAT_CHANCE is set to 30 here, and the 60 case overwrites it rather than adding.
-			allCachedValue[(int)eRU] = (float)TOMBSTONE_CHANCE;
+			allCachedValue[(int)eRU] = TOMBSTONE_CHANCE;
 			break;
 		// 覺醒成為火焰兵(60%)
 		case EREASEARCH_UPGRADE.FIREBAT_CHANCE60:

@@ -21,8 +21,7 @@ public class TReasearch_Modifier
     /// </summary>
     public void UnlockUseLevel(int Level)
     {
-        int slot = Level;
-        slot = Mathf.Min(slot, GlobalConst.MAX_LEVELS);
+        int slot = Mathf.Min(Level, GlobalConst.MAX_LEVELS);
         if (AllLevelUnlocked[slot] != null)
         {
             for (int i = 0; i < AllLevelUnlocked[slot].Count; i++)
@@ -52,8 +51,7 @@ public class TReasearch_Modifier
             {
                 for (int i = 0; i < AllProps[id].NextUnlocked.Length; i++)
                 {
-                    int _id = AllProps[id].NextUnlocked[i];
-                    AllUpProps.Add(_id);
+                    AllUpProps.Add(AllProps[id].NextUnlocked[i]);
                 }
 
                 AllProps[id].NextUnlocked = null;

@@ -193,13 +193,11 @@ public class Trigger_DetectForces : MonoEnhance
 
 	protected AIController getOccupiedForce()
 	{
-		int forceCount = InfoForces.Keys.Count;
 		// The first hero in the list stands for the single team present, which holds whenever
 		// exactly one team key exists.
 		if(0 < EnterHeros.Count)
 		{
-			AAgent fgHero = EnterHeros[0];
-			return fgHero.Controller;
+			return EnterHeros[0].Controller;
 		}
 		
 		return null;

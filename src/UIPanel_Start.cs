@@ -103,9 +103,6 @@ public class UIPanel_Start : MonoBehaviour
             BestScore.text = bestNum.ToString();          
         }
 
-        skey = MapElems[CurrIdx].MapName;
-        skey += "_Stars";
-
         int currStar = Singleton<DataTable>.Instance.GetStar(bestNum);
 
         for(int i = 0; i != BestStars.Length; ++i )
