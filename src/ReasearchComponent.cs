@@ -183,8 +183,7 @@ public class ReasearchComponent : MonoEnhance {
 	// 小兵血量
 	public int SoldierHPUP {
 		get {
-			// Getters truncate to int, so fractional values such as the 0.5 steps count only after
-			// they add up to whole numbers.
+			// Most getters truncate to int; SoldierAttackUP and ExperGainUP return the float.
 			return (int)Value(EREASEARCH_UPGRADE.SOLDIER_HPUP);
 		}
 	}

@@ -10,9 +10,6 @@ public class TReasearch_TPropertys
     public int Count;
     public int Firsted;
     public int LevelUnlocked;
-    /// <summary>
-    /// Array and list fields stay null until assigned, since nothing here initialises them.
-    /// </summary>
     public int[] NextUnlocked;
     public int UnitID;
     public int UnitNums;
@@ -31,8 +28,5 @@ public class TReasearch_TPropertys
 public class TReasearch_TPercents
 {
     public int Level;
-    /// <summary>
-    /// Nothing here ties the count of percents to any other field.
-    /// </summary>
     public List<int> Percents;
 }

@@ -48,6 +48,9 @@ public enum EFORMATION
     
 }
 
+/// <summary>
+/// The explicit values leave gaps between groups; place a new member in a gap so it does not collide.
+/// </summary>
 public enum EREASEARCH_UPGRADE
 {
     /// <summary> 步兵生命值+50%  SOLDIER_HPUP  </summary>
@@ -92,17 +95,13 @@ public enum EREASEARCH_UPGRADE
     MEDIC_MP = 41,
     /// <summary> 急救兵点数再生 </summary>
     MEDIC_REGEN,
-    /// <summary>
-    /// Counts up from MEDIC_MP at 41, so MEDIC_REGEN is 42 and MEDIC_AMOUNT is 43.
-    /// </summary>
+    /// <summary> 急救兵回复用量 </summary>
     MEDIC_AMOUNT,
     /// <summary> 神族点数最大值 </summary>
     GOD_MP = 44,
     /// <summary> 神族点数再生 </summary>
     GOD_REGEN,
-    /// <summary>
-    /// GOD_AMOUNT is 46, which sits just below the explicit SHAMAN_MP at 47.
-    /// </summary>
+    /// <summary> 神族回复用量 </summary>
     GOD_AMOUNT,
     /// <summary> 萨满点数最大值 </summary>
     SHAMAN_MP = 47,
@@ -145,17 +144,12 @@ public enum EREASEARCH_UPGRADE
     TRADE_SHAMAN,
     /// <summary> 医疗兵交流 </summary>
     TRADE_MEDIC_6x2 = 125,
-    /// <summary>
-    /// TRADE_MEDIC_5x2 is 126 and TRADE_MEDIC_3x2 is 127.
-    /// </summary>
+    /// <summary> 5x2医疗兵交流 </summary>
     TRADE_MEDIC_5x2,
     TRADE_MEDIC_3x2,
     /// <summary> 移动坦克交流 </summary>
     TRADE_TANK_8x2 = 131,
-    /// <summary>
-    /// TRADE_TANK_3x1 is 132. The explicit values leave gaps between groups, so a new member should
-    /// be placed in a gap so it does not collide.
-    /// </summary>
+    /// <summary> 3x1移动坦克交流 </summary>
     TRADE_TANK_3x1,
     /// <summary> 移动坦克导弹交流 </summary>
     TRADE_TANK_ROCKET_10x1 = 141,

@@ -1,10 +1,10 @@
 using UnityEngine;
 
 // 軍營
+/// <summary>
+/// Barrack waypoint holding a needed strength and its linked AINeutral data.
+/// </summary>
 public class Waypos_Barrack : Waypos {
-	/// <summary>
-	/// Barrack waypoint holding a needed strength and its linked AINeutral data.
-	/// </summary>
 	[SerializeField]
 	protected int needStrength;
 	[SerializeField]
