@@ -141,8 +141,8 @@ public class HUDScoreBoard : MonoBehaviour
     }
 
     /// <summary>
-    /// Sorts in place, highest CurrentScore first, by swapping any later entry that beats slot
-    /// `slot`. For example, 5,9,7 → 9,5,7 → 9,7,5.
+    /// Sorts in place, highest CurrentScore first, by swapping any later entry that beats the
+    /// current slot. For example, 5,9,7 → 9,5,7 → 9,7,5.
     /// </summary>
     protected void doSortAllScore()
     {
